@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RemoveADS :PopupUI
+{
+
+    public static RemoveADS instance;
+    private Button btnBuyNow;
+    public void Init()
+    {
+        if(instance == null)
+        {
+            instance = this;
+        }
+        btnBuyNow = window.Find("4.BtnBuyNow").gameObject.GetComponent<Button>();
+        btnBuyNow.onClick.AddListener(BtnBuyNow_Click);
+        ShowPopup();
+    }
+
+    private void BtnBuyNow_Click()
+    {
+        
+    }
+}
