@@ -20,6 +20,7 @@ public class AdsManager : MonoBehaviour
     ShopItem currItem;
     VIDEOREWARD rewardType = VIDEOREWARD.SKIPABLE;
     VIDEOREWARD interstitialType = VIDEOREWARD.SKIPABLE_ENDGAME; bool isFirst = true;
+    bool rewardBeforeHide, rewardPending;
     public bool allowBanner = true;
     void Awake()
     {
@@ -60,9 +61,10 @@ public class AdsManager : MonoBehaviour
         yield return new WaitForSeconds(1);
         adn.loadBanner();
     }
-    public void ShowRewardAds(VIDEOREWARD type, Transform src = null, bool wait = true, ShopItem item = null)
+    public void ShowRewardAds(VIDEOREWARD type, Transform src = null, bool wait = true, ShopItem item = null, bool receiveRewardBeforeHideAds = false)
     {
         UISupport.Instance.videoReward = type;
+        rewardBeforeHide = receiveRewardBeforeHideAds;
         if (item != null)
         {
             currItem = item;
@@ -99,7 +101,7 @@ public class AdsManager : MonoBehaviour
         yield return new WaitForSeconds(3);
         UISupport.Instance.HideOverlay();
 
-        ShowRewardAds(rewardType, source, false,null);
+        ShowRewardAds(rewardType, source, false,null, rewardBeforeHide);
     }
 
     public void InterstitialAdReadyEvent()
@@ -211,6 +213,7 @@ public class AdsManager : MonoBehaviour
 
     public void RewardedVideoAdRewardedEvent()
     {
+        if (!rewardBeforeHide) { rewardPending = true; return; }
      
         adsTime = Time.time;
         switch (rewardType)
@@ -309,6 +312,7 @@ public class AdsManager : MonoBehaviour
     }
     public void RewardedVideoAdClosedEvent()
     {
+        if (rewardPending) { rewardPending = false; rewardBeforeHide = true; RewardedVideoAdRewardedEvent(); }
 
         adn.cacheAdVideo();
     }

@@ -163,7 +163,7 @@ public class GameController : MonoBehaviour
 
     public void PrepareGamePlay(List<NoteData> easy, List<NoteData> normal, List<NoteData> advance)
     {
-        if (GSetting.LineMode == LineMode.Random)
+        if (GSetting.LineMode != LineMode.Random)
         {
             InfiniteRun.Instance.StartGamePlay(easy, normal, advance);
         }

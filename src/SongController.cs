@@ -43,7 +43,7 @@ public class SongController : MonoBehaviour
             Debug.Log("Load Mp3 Done!");
             isLoadingMusic = false;
             isLoadMusicDone = true;
-            if (GSetting.GameMode == ConstantLib.GameMode.Default)
+            if (GSetting.GameMode == GameMode.NORMAL)
             {
                 ReadBinFile(binFile);
             }
@@ -207,8 +207,11 @@ public class SongController : MonoBehaviour
                     note.Duration = 0;
 
                     note.TimeAppear = midiNotes[i].time;
+                    note.StringIndex = (i == midiNotes.Count / 3 || i == midiNotes.Count * 2 / 3) ? 4 : (int)midiNotes[i].tone % 3;
                     allPlayNotes.Add(note);
                 }
+                notesDataEasy = allPlayNotes.ConvertAll(n => new NoteData { timeAppear = n.TimeAppear, stringIndex = n.StringIndex });
+                notesDataNormal = notesDataAdvance = new List<NoteData>();
 
                 SuperpoweredSDK.Instance.UpdateMusicLength();
                 float musicLength = SuperpoweredSDK.Instance.musicLength;

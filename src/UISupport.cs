@@ -627,7 +627,7 @@ public class UISupport : MonoBehaviour
 		transform.SetScale (scaleTo);
 	}
 
-	public void MoveToPos (Transform trans, Vector3 pos, float timer)
+	public void MoveToPos (Transform trans, Vector3 pos, float timer = HomeController.switchScreenTimer)
 	{
 		StartCoroutine (_MoveToPos (trans, pos, timer));
 	}

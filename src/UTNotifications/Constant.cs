@@ -38,7 +38,7 @@ public struct ConfigString
     public const string MusicOn = "MusicOn";
     public const string AdsOn = "ADSOn";
     public const string Language = "Language";
-    public const string SongScore = "Language";
+    public const string SongScore = "SongScore";
     public const string DataVersion = "DataVersion";
     public const string LanguageVersion = "LanguageVersion";
     public const string Infinite24hLive = "Infinite24hLive";
@@ -216,6 +216,7 @@ public enum SONG_STATUS
 
 public enum LOCATION_NAME
 {
+    None,
     POPUP_CLOSE,
     HOME,
     SETTINGS,
@@ -243,7 +244,8 @@ public enum LOCATION_NAME
 public enum PopUpAnimate
 {
 	SLIDEDOWN,
-	FADEIN
+	FADEIN,
+	SlideInBottom
 }
 
 public enum ActionAfterFade
@@ -378,11 +380,6 @@ public enum NoticeMessageId
 	FAILED_LOAD_FOLDER,
 	FAILED_LOAD_FILE
 }
-public enum RotateType
-{
-	LEFT,
-	RIGHT
-}
 public enum LOGIN_TYPE
 {
 	New_User,
@@ -392,7 +389,8 @@ public enum LOGIN_TYPE
 public enum LineMode
 {
 	THREE,
-	FOUR
+	FOUR,
+	Random
 }
 public enum LevelActionType
 {
@@ -507,10 +505,6 @@ public enum SoundKey
 	MISTERY_OPEN,
 	POPUP_OPEN,
 	STAR_COLLECT
-}
-public enum AxisType
-{
-	X,Y,Z
 }
 public enum ShopType
 {

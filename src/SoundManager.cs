@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays the UI sound effects by key when sound is on. There is no audio output here, so a play
+/// only records the key and counts it.
+/// </summary>
+public class SoundManager : MonoBehaviour
+{
+    public static SoundManager instance;
+
+    [HideInInspector]
+    public SoundKey lastKey;
+    [HideInInspector]
+    public int playCount;
+
+    void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+    }
+
+    public void Play(SoundKey key)
+    {
+        if (!PlayerData.Instance.IsSoundOn) return;
+        lastKey = key;
+        playCount++;
+    }
+}

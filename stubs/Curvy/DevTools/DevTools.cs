@@ -1,0 +1,71 @@
+// Stand-in for FluffyUnderware.DevTools (stubs/Curvy/DevTools), the helper library shipped with Curvy:
+// the inspector attributes the game puts on fields, a small stopwatch and a random sign.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace FluffyUnderware.DevTools
+{
+    // Inspector hints only; the editor is not here, so they carry their values and do nothing.
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class PositiveAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class MinAttribute : Attribute
+    {
+        public readonly float MinValue;
+        public MinAttribute(float minValue) { MinValue = minValue; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class SectionAttribute : Attribute
+    {
+        public readonly string Label;
+        public readonly bool Expanded, Sorted;
+        public readonly int Order;
+        public SectionAttribute(string label, bool expanded = true, bool sorted = false, int order = 0)
+        {
+            Label = label; Expanded = expanded; Sorted = sorted; Order = order;
+        }
+    }
+
+    /// <summary>Measures Start..Stop spans and keeps the last Size of them (milliseconds).</summary>
+    public class TimeMeasure
+    {
+        readonly int mSize;
+        readonly Queue<double> mSpans = new Queue<double>();
+        readonly Stopwatch mWatch = new Stopwatch();
+
+        public TimeMeasure(int size) { mSize = Math.Max(1, size); }
+
+        public void Start() { mWatch.Restart(); }
+
+        public void Stop()
+        {
+            mWatch.Stop();
+            mSpans.Enqueue(mWatch.Elapsed.TotalMilliseconds);
+            while (mSpans.Count > mSize) mSpans.Dequeue();
+        }
+
+        public double LastMS { get { return mWatch.Elapsed.TotalMilliseconds; } }
+
+        public double AverageMS
+        {
+            get
+            {
+                double sum = 0;
+                foreach (double s in mSpans) sum += s;
+                return mSpans.Count == 0 ? 0 : sum / mSpans.Count;
+            }
+        }
+    }
+
+    public static class DTUtility
+    {
+        /// <summary>-1 or 1 with equal chance, from Unity's random generator.</summary>
+        public static int RandomSign()
+        {
+            return UnityEngine.Random.value < 0.5f ? -1 : 1;
+        }
+    }
+}

@@ -1,0 +1,178 @@
+// Stand-in for Unity's rendering, physics and asset types (Material, Renderer family, TextMesh, Camera, Collider, Texture2D, Sprite,
+// AudioClip, ParticleSystem, Gradient, AnimationCurve), immediate-mode GUI and the Android Java bridge. Nothing is drawn; state is kept.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public Material() { }
+        public Material(Material source) { name = source.name; foreach (var kv in source.colors) colors[kv.Key] = kv.Value; }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public void SetColor(string prop, Color c) => colors[prop] = c;
+        public Color GetColor(string prop) => colors.TryGetValue(prop, out var c) ? c : Color.white;
+        public bool HasProperty(string prop) => true;
+    }
+
+    public class Renderer : Component
+    {
+        Material[] mats;
+        public bool enabled = true;
+        public bool receiveShadows = true;
+        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
+        public Material[] materials { get => mats ??= new[] { new Material { name = name } }; set => mats = value; }
+        public Material[] sharedMaterials { get => materials; set => materials = value; }
+        public Material material { get => materials[0]; set => materials = new[] { value }; }
+        public Material sharedMaterial { get => material; set => material = value; }
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+    }
+    public class MeshRenderer : Renderer { }
+    public class SpriteRenderer : Renderer { public Color color = Color.white; public Sprite sprite; }
+    public class TrailRenderer : Renderer { public Gradient colorGradient = new Gradient(); public float time = 5; public void Clear() { } }
+
+    public class TextMesh : Component
+    {
+        public string text = "";
+        public Color color = Color.white;
+        public int fontSize;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+        public Color backgroundColor = Color.black;
+        public static Camera main => (Camera)EngineHost.Find(typeof(Camera), true).FirstOrDefaultObj();
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        internal virtual Vector3 BoxCenter => Vector3.zero;
+        internal virtual Vector3 BoxSize => Vector3.one;
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 center = Vector3.zero, size = Vector3.one;
+        internal override Vector3 BoxCenter => center;
+        internal override Vector3 BoxSize => size;
+    }
+
+    public class Texture : Object { public virtual int width { get; set; } public virtual int height { get; set; } }
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+        public Texture2D(int width, int height) { base.width = width; base.height = height; pixels = new Color[width * height]; }
+        public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
+        public Color[] GetPixels() => (Color[])pixels.Clone();
+        public Color[] GetPixels(int x, int y, int w, int h)
+        {
+            var r = new Color[w * h];
+            for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
+            return r;
+        }
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+        public void SetPixels(Color[] c) => pixels = (Color[])c.Clone();
+        public void Apply() { }
+        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
+    }
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot) => new Sprite { texture = tex, rect = rect, name = tex?.name ?? "" };
+    }
+    public class AudioClip : Object { public float length => 0; }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public ColorOverLifetimeModule colorOverLifetime = new ColorOverLifetimeModule();
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public class ColorOverLifetimeModule { public bool enabled; public MinMaxGradient color; }
+        public struct MinMaxGradient
+        {
+            public Gradient gradient; public Color color;
+            public MinMaxGradient(Gradient g) { gradient = g; color = Color.white; }
+            public MinMaxGradient(Color c) { gradient = null; color = c; }
+            public static implicit operator MinMaxGradient(Gradient g) => new MinMaxGradient(g);
+            public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
+        }
+    }
+
+    public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color c, float t) { color = c; time = t; } }
+    public struct GradientAlphaKey { public float alpha, time; public GradientAlphaKey(float a, float t) { alpha = a; time = t; } }
+    public class Gradient
+    {
+        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
+        public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
+        public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
+    }
+
+    public struct Keyframe { public float time, value; public Keyframe(float t, float v) { time = t; value = v; } }
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
+        public float Evaluate(float t)
+        {
+            if (keys.Length == 0) return 0;
+            if (t <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+                if (t <= keys[i].time) return Mathf.Lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+            return keys[keys.Length - 1].value;
+        }
+    }
+
+    // Immediate-mode GUI: OnGUI is never called here, so these only keep the shapes the callers use.
+    public class GUIStyleState { public Color textColor = Color.white; }
+    public class GUIStyle { public TextAnchor alignment; public int fontSize; public GUIStyleState normal = new GUIStyleState(); }
+    public class GUIContent { public string text, tooltip; public GUIContent(string text, string tooltip = "") { this.text = text; this.tooltip = tooltip; } }
+    public sealed class GUILayoutOption { internal readonly string kind; internal readonly object value; internal GUILayoutOption(string k, object v) { kind = k; value = v; } }
+    public static class GUI
+    {
+        public delegate void WindowFunction(int id);
+        public static Color contentColor = Color.white;
+        public static void Label(Rect r, string text, GUIStyle style) { }
+        public static void DragWindow(Rect r) { }
+        public static void DragWindow() { }
+    }
+    public static class GUILayout
+    {
+        public static Rect Window(int id, Rect r, GUI.WindowFunction f, string title, params GUILayoutOption[] o) => r;
+        public static Vector2 BeginScrollView(Vector2 pos, params GUILayoutOption[] o) => pos;
+        public static void EndScrollView() { }
+        public static void Label(string text, params GUILayoutOption[] o) { }
+        public static void BeginHorizontal(params GUILayoutOption[] o) { }
+        public static void EndHorizontal() { }
+        public static bool Button(GUIContent c, params GUILayoutOption[] o) => false;
+        public static bool Button(string c, params GUILayoutOption[] o) => false;
+        public static bool Toggle(bool value, GUIContent c, params GUILayoutOption[] o) => value;
+        public static bool Toggle(bool value, string c, params GUILayoutOption[] o) => value;
+        public static GUILayoutOption ExpandWidth(bool e) => new GUILayoutOption("ExpandWidth", e);
+        public static GUILayoutOption Width(float w) => new GUILayoutOption("Width", w);
+    }
+
+    // The Android OS is not here: Java calls return default values.
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+        public void Call(string method, params object[] args) { }
+        public T Call<T>(string method, params object[] args) => default;
+        public void CallStatic(string method, params object[] args) { }
+        public T CallStatic<T>(string method, params object[] args) => default;
+        public T Get<T>(string field) => default;
+        public T GetStatic<T>(string field) => default;
+        public void Dispose() { }
+    }
+    public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
+
+    static class FindExt
+    {
+        internal static Object FirstOrDefaultObj(this IEnumerable<Object> e) { foreach (var o in e) return o; return null; }
+    }
+}

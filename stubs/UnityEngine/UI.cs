@@ -1,0 +1,127 @@
+// Stand-in for Unity's UnityEngine.UI (Graphic, Text, Image, Button, ScrollRect, Toggle, CanvasRenderer), UnityEngine.Events,
+// UnityEngine.U2D.SpriteAtlas, UnityEngine.Rendering.ShadowCastingMode and the namespaces the game only imports. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    [Serializable]
+    public abstract class UnityEventBase { }
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction a) => calls.Add(a);
+        public void RemoveListener(UnityAction a) => calls.Remove(a);
+        public void RemoveAllListeners() => calls.Clear();
+        public int ListenerCount => calls.Count;
+        public void Invoke() { foreach (var a in calls.ToArray()) a(); }
+    }
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> a) => calls.Add(a);
+        public void RemoveListener(UnityAction<T0> a) => calls.Remove(a);
+        public void RemoveAllListeners() => calls.Clear();
+        public void Invoke(T0 arg) { foreach (var a in calls.ToArray()) a(arg); }
+    }
+}
+
+namespace UnityEngine
+{
+    public class CanvasRenderer : Component
+    {
+        float alpha = 1;
+        public void SetAlpha(float a) => alpha = a;
+        public float GetAlpha() => alpha;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class UIBehaviour : MonoBehaviour { }
+
+    public abstract class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public Material material;
+        public bool raycastTarget = true;
+        public RectTransform rectTransform => (RectTransform)transform;
+        public CanvasRenderer canvasRenderer => gameObject.GetComponent<CanvasRenderer>();
+        // No tweening here: the target alpha is applied at once.
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
+        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) => color = c;
+        public virtual void SetNativeSize() { }
+    }
+    public abstract class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+        public TextAnchor alignment;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite;
+        public Type type;
+        public float fillAmount = 1;
+        public bool preserveAspect;
+        public override void SetNativeSize()
+        {
+            if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+        }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        public Graphic targetGraphic;
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Toggle : Selectable
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        bool on;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+        public RectTransform content;
+        public bool horizontal = true, vertical = true;
+        Vector2 pos = new Vector2(0, 1);
+        public Vector2 normalizedPosition { get => pos; set { if (pos == value) return; pos = value; onValueChanged.Invoke(value); } }
+        public float horizontalNormalizedPosition { get => pos.x; set => normalizedPosition = new Vector2(value, pos.y); }
+        public float verticalNormalizedPosition { get => pos.y; set => normalizedPosition = new Vector2(pos.x, value); }
+    }
+}
+
+namespace UnityEngine.U2D
+{
+    public class SpriteAtlas : Object
+    {
+        readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
+        public Sprite GetSprite(string name) => sprites.TryGetValue(name, out var s) ? s : sprites[name] = Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+    }
+}
+
+namespace UnityEngine.Rendering { public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly } }
+namespace UnityEngine.SceneManagement { internal static class Placeholder { } }
+namespace UnityEngine.Networking { internal static class Placeholder { } }
+namespace UnityEngine.EventSystems { internal static class Placeholder { } }

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+/// <summary>Runs the player as a process with a command script on a data folder, as design.md "Tests" lays out.</summary>
+public class PlayerRun
+{
+    public string DataDir;
+    public string Output = "";
+    public Dictionary<string, string> Env = new Dictionary<string, string>();
+
+    public PlayerRun(string dataDir = null)
+    {
+        DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    /// <summary>Runs the commands (one a line) and keeps the output; each run is a new start on the same folder.</summary>
+    public PlayerRun Run(params string[] commands)
+    {
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --data \"{DataDir}\"")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory,
+        };
+        psi.Environment["REMOTE_CONFIG"] = "";
+        foreach (var kv in Env) psi.Environment[kv.Key] = kv.Value;
+        using var p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        var outp = p.StandardOutput.ReadToEndAsync();
+        foreach (var c in commands) p.StandardInput.WriteLine(c);
+        p.StandardInput.Close();
+        Assert.True(p.WaitForExit(240000), "player did not finish");
+        Output = outp.Result + err.Result;
+        return this;
+    }
+
+    /// <summary>The PlayerPrefs the game saved at quit.</summary>
+    public string Prefs => File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json"));
+
+    public void Has(string text) => Assert.True(Output.Contains(text), $"expected \"{text}\" in output:\n{Tail()}");
+    public void HasNot(string text) => Assert.False(Output.Contains(text), $"unexpected \"{text}\" in output:\n{Tail()}");
+    public string Tail() => Output.Length > 6000 ? Output.Substring(Output.Length - 6000) : Output;
+}
