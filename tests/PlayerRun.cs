@@ -9,11 +9,17 @@ public class PlayerRun
 {
     public string DataDir;
     public string Output = "";
+    /// <summary>The content server: a local folder that ConfigPath and DataPath point at through remote config.</summary>
+    public string Server;
     public Dictionary<string, string> Env = new Dictionary<string, string>();
+    /// <summary>Remote config keys served by the Firebase stand-in (JSON values), besides ConfigPath and DataPath.</summary>
+    public Dictionary<string, string> Remote = new Dictionary<string, string>();
 
     public PlayerRun(string dataDir = null)
     {
         DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Server = DataDir + "-server";
+        Directory.CreateDirectory(Path.Combine(Server, "Songs"));
     }
 
     /// <summary>Runs the commands (one a line) and keeps the output; each run is a new start on the same folder.</summary>
@@ -24,7 +30,11 @@ public class PlayerRun
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory,
         };
-        psi.Environment["REMOTE_CONFIG"] = "";
+        var rc = new List<string> { $"\"ConfigPath\": \"file://{Server}/\"", $"\"DataPath\": \"file://{Server}/Songs/\"" };
+        foreach (var kv in Remote) rc.Add($"\"{kv.Key}\": {kv.Value}");
+        File.WriteAllText(Server + ".json", "{" + string.Join(", ", rc) + "}");
+        psi.Environment["REMOTE_CONFIG"] = Server + ".json";
+        psi.Environment["EXTERNAL_STORAGE"] = Path.Combine(Server, "sdcard");
         foreach (var kv in Env) psi.Environment[kv.Key] = kv.Value;
         using var p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();
