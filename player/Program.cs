@@ -18,6 +18,16 @@ static class Program
     {
         string data = "save";
         for (int i = 0; i < args.Length - 1; i++) if (args[i] == "--data") data = args[i + 1];
+        // The loop runs as a task on the engine's main-thread scheduler, so the game's ContinueWith calls come back to it.
+        var loop = System.Threading.Tasks.Task.Factory.StartNew(() => Loop(data), System.Threading.CancellationToken.None,
+            System.Threading.Tasks.TaskCreationOptions.None, EngineHost.MainThread);
+        EngineHost.MainThread.Drain();
+        loop.GetAwaiter().GetResult();
+        return 0;
+    }
+
+    static void Loop(string data)
+    {
         EngineHost.Init(data);
         Scenes.Register();
         EngineHost.LoadScene("0.Init");
@@ -34,7 +44,6 @@ static class Program
             catch (Exception e) { Say("error: " + (e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e).Message); }
         }
         EngineHost.Quit();
-        return 0;
     }
 
     static void Run(string cmd, string arg, string[] a)
@@ -50,7 +59,7 @@ static class Program
                 try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 EngineHost.Frame();
                 break;
-            case "call": Call(a); EngineHost.Frame(); break;
+            case "call": Call(a, arg.Substring(a[0].Length).Trim()); EngineHost.Frame(); break;
             case "tap":
                 EngineHost.PointerDown(a.Length > 0 ? float.Parse(a[0], CultureInfo.InvariantCulture) : cx, cy);
                 EngineHost.Frame(); EngineHost.PointerUp(); EngineHost.Frame();
@@ -62,9 +71,11 @@ static class Program
                 EngineHost.PointerUp(); EngineHost.Frame();
                 break;
             case "back": EngineHost.PressKey(KeyCode.Escape); EngineHost.Frame(); break;
+            case "pause": case "resume": EngineHost.Pause(cmd == "pause"); EngineHost.Frame(); break;
             case "show":
                 var obj = Live().FirstOrDefault(g => g.activeInHierarchy && Matches(g, arg));
                 if (obj == null) { Say("error: no active object " + arg); return; }
+                Say(obj.name + " at " + obj.transform.localPosition);
                 foreach (var t in obj.GetComponentsInChildren<Component>())
                     if (t is Text tx) Say(t.name + ": " + tx.text.Replace("\n", " | "));
                     else if (t is TextMesh tm) Say(t.name + ": " + tm.text.Replace("\n", " | "));
@@ -84,7 +95,7 @@ static class Program
     }
 
     // call TYPE.METHOD [ARG…]: the live component of TYPE (or the type's static Instance), as a handler wired in a scene would.
-    static void Call(string[] a)
+    static void Call(string[] a, string rest = "")
     {
         int dot = a.Length > 0 ? a[0].LastIndexOf('.') : -1;
         if (dot < 0) { Say("error: usage call TYPE.METHOD [ARG…]"); return; }
@@ -99,23 +110,32 @@ static class Program
         target ??= (object)type.GetField("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)?.GetValue(null)
             ?? type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)?.GetValue(null)
             ?? type.GetField("instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)?.GetValue(null);
-        var m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length && x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
+        // TYPE.TYPE names a constructor (new TYPE(ARG…)), as a script that builds one would.
+        var m = (method == type.Name ? type.GetConstructors().Cast<MethodBase>() : type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
+            .Where(x => method == type.Name || x.Name == method).OrderByDescending(x => x.GetParameters().Length == args.Length)
+            .FirstOrDefault(x => x.GetParameters().Length >= args.Length && x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
+        if (m == null && args.Length > 1) { Call(new[] { a[0], rest }); return; } // one parameter: the rest of the line, spaces and all
         if (m == null) { Say("error: no public method " + typeName + "." + method + " with " + args.Length + " argument(s)"); return; }
-        if (!m.IsStatic && (target == null || target is Object u && !u)) { Say("error: no live " + typeName); return; }
+        if (!m.IsStatic && !m.IsConstructor && (target == null || target is Object u && !u)) { Say("error: no live " + typeName); return; }
         var ps = m.GetParameters();
         var values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         object r;
-        try { r = m.Invoke(m.IsStatic ? null : target, values); }
+        try { r = m is ConstructorInfo c ? c.Invoke(values) : m.Invoke(m.IsStatic ? null : target, values); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return; }
         if (r is IEnumerator it && target is MonoBehaviour mb) mb.StartCoroutine(it);
-        else if (m.ReturnType != typeof(void)) Say(typeName + "." + method + " = " + r);
+        else if (m is ConstructorInfo || ((MethodInfo)m).ReturnType != typeof(void)) Say(typeName + "." + method + " = " + Text(r));
     }
+
+    // A result as text: its own ToString where the type has one, else its public fields and properties as JSON.
+    static string Text(object r) => r == null || r is string || r.GetType().IsPrimitive || r.GetType().IsEnum
+        || r.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object) ? r + ""
+        : System.Text.Json.JsonSerializer.Serialize(r, new System.Text.Json.JsonSerializerOptions { IncludeFields = true, Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() } });
 
     static object Convert(string s, Type t)
     {
         if (t == typeof(string)) return s;
         if (t.IsEnum) return Enum.Parse(t, s, true);
+        if (t.GetConstructor(new[] { typeof(string) }) is ConstructorInfo c) return c.Invoke(new object[] { s }); // e.g. JSONObject from its text
         if (t == typeof(bool)) return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }

@@ -85,9 +85,11 @@ public static class Scenes
         var home = Add<HomeController>("HomeController", canvas);
         var shop = Add<ShopManager>("Shop", canvas);
         var settings = Add<SettingManager>("Settings", canvas);
+        ShopContent(shop);
         home.homeTrans = Go("HomePanel", canvas).transform;
         home.shopTrans = shop.transform;
         home.settingTrans = settings.transform;
+        Add<LocalizedText>("lbFreeItems", home.homeTrans).key = "FREE_ITEMS";   // a label that follows the language
 
         // One button per Language, in enum order (the button's index is the language), each with its label.
         settings.objLanguage = Go("objLanguage", settings.transform);
@@ -121,10 +123,15 @@ public static class Scenes
         premium.sprCurrency = Add<Image>("sprCurrency", pw);
         premium.lbCurrency = Add<Text>("lbCurrency", pw);
         premium.btnCloseSub = Btn(pw, "btnCloseSub");
+        premium.shopPrefab = Row<ShopObject>(premium.transform);
         var free = Add<FreeItemShop>("FreeItemShop", canvas);
         free.shopList = Add<RectTransform>("shopList", Window(free, false));
         Window(Add<PurchaseShop>("PurchaseShop", canvas), false);
         Window(Add<FileSelector>("FileSelector", canvas), false);
+        Add<SongController>("SongController");      // reads an imported song's audio
+        // The song item prefab: its delete button is wired in the prefab to SongObject's delete handler.
+        home.songPrefab = Add<SongObject>("songPrefab", home.transform);
+        EngineHost.AddPersistentListener(Btn(home.songPrefab.transform, "BtnDelete").onClick, home.songPrefab, "BtnDeleteSong_Click");
         var board = Add<LeaderBoardUI>("LeaderBoard", canvas);
         Btn(board.transform, "btnFacebookLogin", board.FacebookLogin_Click);
         Add<View3DBall>("View3DBall", canvas);
@@ -237,10 +244,56 @@ public static class Scenes
         end.objNewSong = Go("objNewSong", w);
         end.lbNewSongName = Add<Text>("lbNewSongName", end.objNewSong.transform);
 
+        // The premium shop that a continue without enough diamonds opens, as on the home screen.
+        var premium = Add<PremiumShop>("PremiumShop");
+        var pw = Window(premium, false);
+        premium.viewPort = Add<RectTransform>("viewPort", pw);
+        premium.shopList = Add<RectTransform>("shopList", premium.viewPort);
+        premium.btnCloseSub = Btn(pw, "btnCloseSub");
+
         // The mystery-box reward also fades in as a whole (its Window's own image is taken out of the fade).
         var mistery = Add<MisteryBoxReward>("MisteryBoxReward");
         mistery.windowAnimation = WAnimation.FADE;
         Window(mistery, true);
+    }
+
+    /// <summary>The shop tab: each page (BallShop, RoadShop, TreasureShop) holds its list, labels and buttons;
+    /// the row prefabs wait in an inactive holder (the pools copy them).</summary>
+    static void ShopContent(ShopManager shop)
+    {
+        var ball = Go("BallShop", shop.transform).transform;
+        shop.ballList = Add<RectTransform>("List", ball);
+        shop.ballDescription = Add<Text>("Description", ball);
+        shop.btnBallSelect = Btn(ball, "BtnSelect");
+        shop.objBallSelected = Go("Selected", ball);
+        shop.ballPrefab = Row<BallShopObject>(shop.transform);
+        var road = Go("RoadShop", shop.transform).transform;
+        shop.roadList = Add<RectTransform>("List", road);
+        shop.roadDescription = Add<Text>("Description", road);
+        shop.demoRoadItem = Add<Image>("DemoRoad", Go("Demo", road).transform);
+        shop.btnRoadSelect = Btn(road, "BtnSelect");
+        shop.objRoadSelected = Go("Selected", road);
+        shop.roadPrefab = Row<RoadShopObject>(shop.transform);
+        shop.shopList = Add<RectTransform>("List", Go("TreasureShop", shop.transform).transform);
+        shop.shopPrefab = Row<ShopObject>(shop.transform);
+    }
+
+    static T Row<T>(Transform parent) where T : Component
+    {
+        var row = Add<T>(typeof(T).Name, Go("Prefabs", parent, false).transform);
+        row.gameObject.AddComponent<RowName>();
+        return row;
+    }
+
+    /// <summary>Scene content: a shop row takes the name "item-Id" of the shopconfig row it shows, so that
+    /// a command can reach one row (click item-11/BtnPay) as a finger would.</summary>
+    class RowName : MonoBehaviour
+    {
+        void LateUpdate()
+        {
+            foreach (var c in GetComponents<MonoBehaviour>())
+                if (c.GetType().GetField("itemInfor")?.GetValue(c) is ShopItem s) name = "item-" + s.Id;
+        }
     }
 
     // ---------- helpers ----------

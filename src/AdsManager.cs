@@ -43,7 +43,7 @@ public class AdsManager : MonoBehaviour
     {
         adn = mainAdn;
         adn.init();
-        
+        LoadBanner();
         StartCoroutine(PrepareVideo(1, true));
     }
 

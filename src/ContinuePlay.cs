@@ -108,7 +108,7 @@ public class ContinuePlay : PopupUI
     public void OnAdsDone()
     {
         AnalyticHelper.Song_Revive(GSetting.ListSong[GSetting.SelectedId], InfiniteRun.Instance.GetProgress(), GameController.Instance.GetScore(), GameController.Instance.GetContinueCount() + 1);
-        StartCoroutine(_ContinuePlay());
+        GameController.Instance.StartCoroutine(_ContinuePlay());
     }
 
     private void BtnDiamon_Click()

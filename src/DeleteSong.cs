@@ -35,9 +35,9 @@ public class DeleteSong : PopupUI
         {
             File.Delete(UISupport.GetPersistentPath() + "Songs/" + GSetting.ListSong[GSetting.SelectedId].Level + ".mp3");
         }
-        if (File.Exists(UISupport.GetPersistentPath() + "Songs/" + GSetting.ListSong[GSetting.SelectedId].Level + ".rthm"))
+        if (File.Exists(UISupport.GetPersistentPath() + "Songs/" + GSetting.ListSong[GSetting.SelectedId].Level + ".bin"))
         {
-            File.Delete(UISupport.GetPersistentPath() + "Songs/" + GSetting.ListSong[GSetting.SelectedId].Level + ".rthm");
+            File.Delete(UISupport.GetPersistentPath() + "Songs/" + GSetting.ListSong[GSetting.SelectedId].Level + ".bin");
         }
         GSetting.ListSong.RemoveAt(GSetting.SelectedId);
         SongItemData.Instance.SaveData();

@@ -325,6 +325,10 @@ public class FileDownloader : MonoBehaviour
                 InAppPurchaser.instance.Init();
             }
         }
+        else
+        {
+            InAppPurchaser.instance.Init();
+        }
     }
 
     private IEnumerator GetListAchievementOnline()
@@ -381,7 +385,7 @@ public class FileDownloader : MonoBehaviour
 
     public static string LoadLanguageData()
     {
-        string path = Application.persistentDataPath + FileDownloader.languageFileName + ".csv";
+        string path = Application.persistentDataPath + "/" + FileDownloader.languageFileName + ".csv";
         string content = string.Empty;
         if (File.Exists(path))
         {

@@ -46,6 +46,7 @@ public class ImportMusic : PopupUI
             isImporting = false;
             isImportMp3Done = false;
             isImportBinDone = false;
+            ImportDone();
             ReadAudioFileDone();
         }
     }
@@ -72,7 +73,7 @@ public class ImportMusic : PopupUI
             UISupport.Instance.ShowNoticeMessage("MISSING BIN FILE!");
             return;
         }
-        string name = GSetting.ListSong[SongItemData.Instance.GetIndexByLevel(0)].Path.Replace(".mp3", string.Empty);
+        string name = newLevel.ToString();
         if (File.Exists(UISupport.GetPersistentPath() + "Songs/" + name + ".mp3"))
         {
             File.Delete(UISupport.GetPersistentPath() + "Songs/" + name + ".mp3");
@@ -103,7 +104,7 @@ public class ImportMusic : PopupUI
             
             newSong.Name = newSong.Name = FileSelector.Instance.selectedSong;
         }
-        newSong.Path = FileSelector.Instance.selectedSongPath;
+        newSong.Path = newLevel.ToString();
         newSong.Version = 1;
         GSetting.ListSong.Add(newSong);
         SongItemData.Instance.Sort();

@@ -37,6 +37,7 @@ public class LeaderBoardUI : MonoBehaviour
             Subscribe(LocalizationManager.instance);
             LanguageHasChanged();
         }
+        CoreUser.instance.onFriendLoaded += FriendLoadedTrigger;
         // With no logged-in user, the photo and rank are left as they are.
         if (CoreUser.instance.user != null)
         {
@@ -139,6 +140,7 @@ public class LeaderBoardUI : MonoBehaviour
             // panel.
             LocalizationManager.instance.OnLanguageChange -= handler;
         }
+        CoreUser.instance.onFriendLoaded -= FriendLoadedTrigger;
     }
 
     // Static Function

@@ -88,6 +88,8 @@ public class MisteryBoxReward : SettingUI
         AnalyticHelper.MisteryBoxOpen(GSetting.ListSong[GSetting.SelectedId], InfiniteRun.Instance.GetProgress(), earnType1.ToString(), earnValue1, earnType2.ToString(), earnValue2);
         earnValue1 = earnValue1 * GameController.Instance.GetMistery();
         earnValue2 = earnValue2 * GameController.Instance.GetMistery();
+        SetEarn(earnType1, earnValue1);
+        SetEarn(earnType2, earnValue2);
         GameController.Instance.AddMistery(-GameController.Instance.GetMistery());
         UISupport.Instance.Shake(sprBoxImage.transform, 0.5f);
         yield return new WaitForSeconds(1f);
@@ -135,8 +137,6 @@ public class MisteryBoxReward : SettingUI
         earnValue2 = GetValueByCurrency(earnType2);
         SetIcon(objEarn.GetChild(1).Find("Icon").gameObject.GetComponent<Image>(), earnType2);
         objEarn.GetChild(1).Find("Value").gameObject.GetComponent<Text>().text = "+" + earnValue2.ToString();
-        SetEarn(earnType1, earnValue1);
-        SetEarn(earnType2, earnValue2);
     }
 
     void SetEarn(Currency currency, int value)

@@ -19,6 +19,14 @@ public class RemoveADS :PopupUI
 
     private void BtnBuyNow_Click()
     {
-        
+        SoundManager.instance.Play(SoundKey.BUY);
+        foreach (ShopItem item in GSetting.ListShopItem)
+        {
+            if (item.EarnType == Currency.NOADS)
+            {
+                InAppPurchaser.instance.BuyItem(item);
+                break;
+            }
+        }
     }
 }

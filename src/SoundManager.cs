@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the UI sound effects by key when sound is on. There is no audio output here, so a play
-/// only records the key and counts it.
+/// only records the key, counts it and logs it.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
@@ -27,5 +27,6 @@ public class SoundManager : MonoBehaviour
         if (!PlayerData.Instance.IsSoundOn) return;
         lastKey = key;
         playCount++;
+        Debug.Log("Sound " + key);
     }
 }

@@ -578,6 +578,11 @@ public class UISupport : MonoBehaviour
 		}
 		yield return new WaitUntil (()=>isFocus);
 		isProcessing = false;
+		OnShareScreenDone();
+	}
+
+	void OnApplicationFocus(bool focus){
+		isFocus = focus;
 	}
 
 	public void OnShareScreenDone(){

@@ -14,6 +14,8 @@ public class PlayerRun
     public Dictionary<string, string> Env = new Dictionary<string, string>();
     /// <summary>Remote config keys served by the Firebase stand-in (JSON values), besides ConfigPath and DataPath.</summary>
     public Dictionary<string, string> Remote = new Dictionary<string, string>();
+    /// <summary>The player program to start (PaidPlayer.dll: the test-only launcher whose purchases are paid).</summary>
+    public string Dll = "Player.dll";
 
     public PlayerRun(string dataDir = null)
     {
@@ -25,7 +27,7 @@ public class PlayerRun
     /// <summary>Runs the commands (one a line) and keeps the output; each run is a new start on the same folder.</summary>
     public PlayerRun Run(params string[] commands)
     {
-        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Player.dll")}\" --data \"{DataDir}\"")
+        var psi = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, Dll)}\" --data \"{DataDir}\"")
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
             UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory,

@@ -46,11 +46,16 @@ namespace FluffyUnderware.Curvy.Controllers
         public void Stop() { mPlaying = false; }
 
         /// <summary>Continues on another spline at position (PositionMode units). The game always switches
-        /// at once (duration 0), so no blend is made.</summary>
+        /// at once (duration 0), so no blend is made: the object is put there.</summary>
         public void SwitchTo(CurvySpline destinationSpline, float position, float duration)
         {
             Spline = destinationSpline;
             Position = position;
+            if (destinationSpline.Length > 0)
+            {
+                transform.position = destinationSpline.InterpolateByDistance(mDistance);
+                transform.rotation = destinationSpline.GetOrientationFast(destinationSpline.DistanceToTF(mDistance));
+            }
         }
 
         protected virtual void Update() { }

@@ -23,7 +23,7 @@ namespace Firebase.RemoteConfig
         public DateTime ThrottledEndTime { get; internal set; }
     }
 
-    /// <summary>A value as text, read as the type asked for (0 / false when it does not parse).</summary>
+    /// <summary>A value as text, read as the type asked for.</summary>
     public struct ConfigValue
     {
         readonly string mText;
@@ -31,20 +31,10 @@ namespace Firebase.RemoteConfig
 
         public string StringValue { get { return mText ?? ""; } }
 
-        public double DoubleValue
-        {
-            get { double d; return double.TryParse(StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0; }
-        }
+        /// <summary>Text that is not a number throws FormatException, as the SDK's conversions do.</summary>
+        public double DoubleValue { get { return double.Parse(StringValue, NumberStyles.Float, CultureInfo.InvariantCulture); } }
 
-        public long LongValue
-        {
-            get
-            {
-                long l;
-                if (long.TryParse(StringValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out l)) return l;
-                return (long)DoubleValue;
-            }
-        }
+        public long LongValue { get { return long.Parse(StringValue, NumberStyles.Integer, CultureInfo.InvariantCulture); } }
 
         public bool BooleanValue
         {

@@ -18,7 +18,8 @@ public class IronSource
 
     public void loadBanner(Enum size, Enum position)
     {
-        Debug.Log("IronSource: loadBanner " + size + " " + position);
+        // As the SDK does, a banner shows as soon as it has loaded.
+        Debug.Log("IronSource: banner loaded and shown " + size + " " + position);
         IronSourceEvents.Post(() => IronSourceEvents.onBannerAdLoadedEvent);
     }
 

@@ -9,6 +9,16 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    public sealed class MainThreadScheduler : System.Threading.Tasks.TaskScheduler
+    {
+        readonly System.Collections.Concurrent.ConcurrentQueue<System.Threading.Tasks.Task> queue = new System.Collections.Concurrent.ConcurrentQueue<System.Threading.Tasks.Task>();
+        System.Threading.Thread owner;
+        protected override void QueueTask(System.Threading.Tasks.Task t) => queue.Enqueue(t);
+        protected override bool TryExecuteTaskInline(System.Threading.Tasks.Task t, bool queued) => System.Threading.Thread.CurrentThread == owner && TryExecuteTask(t);
+        protected override IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() => queue.ToArray();
+        public void Drain() { owner = System.Threading.Thread.CurrentThread; while (queue.TryDequeue(out var t)) TryExecuteTask(t); }
+    }
+
     public static class EngineHost
     {
         static readonly List<GameObject> all = new List<GameObject>();
@@ -51,8 +61,12 @@ namespace UnityEngine
             finally { building = false; }
             Flush();
         }
+        // Task continuations of the game (ContinueWith with no scheduler) come back here, run at the start of each frame,
+        // as Unity's synchronisation context brings them back to the main thread. The player runs its loop as a task on it.
+        public static readonly MainThreadScheduler MainThread = new MainThreadScheduler();
         public static void Frame()
         {
+            MainThread.Drain();
             float dt = 1f / 60f;
             Time.frameCount++;
             Time.unscaledDeltaTime = dt; Time.deltaTime = dt * Time.timeScale;
@@ -65,14 +79,14 @@ namespace UnityEngine
             {
                 fixedAccum -= 1;
                 Time.fixedTime += Time.fixedDeltaTime;
-                foreach (var b in Live()) if (b.started) Send(b, "FixedUpdate");
+                foreach (var b in Live()) if (b.started && b.onEnabled) Send(b, "FixedUpdate");
                 Physics();
             }
             RunStarts();
-            foreach (var b in Live()) if (b.started) Send(b, "Update");
+            foreach (var b in Live()) if (b.started && b.onEnabled) Send(b, "Update");
             RunInvokes();
             StepCoroutines(false);
-            foreach (var b in Live()) if (b.started) Send(b, "LateUpdate");
+            foreach (var b in Live()) if (b.started && b.onEnabled) Send(b, "LateUpdate");
             StepCoroutines(true);
             Input.EndFrame();
             foreach (var d in destroys.ToArray()) if (d.at <= Time.time) { destroys.Remove(d); DestroyNow(d.o); }
@@ -95,6 +109,8 @@ namespace UnityEngine
         public static void PointerMove(float x, float y) => Input.Move(x, y);
         public static void PointerUp() => Input.Up();
         public static void PressKey(KeyCode key) => Input.Press(key);
+        /// <summary>A call stored in the scene or prefab (the inspector's event list): kept by copies made with Instantiate.</summary>
+        public static void AddPersistentListener(Events.UnityEventBase e, Object target, string method) => e.persistent.Add((target, method));
 
         // ---------- objects and components ----------
         internal static void Register(GameObject g) => all.Add(g);
@@ -145,6 +161,8 @@ namespace UnityEngine
             {
                 b.awoken = true; behaviours.Add(b);
                 Send(b, "Awake");
+                if (b.destroyed) return;
+                Send(b, "OnApplicationPause", false); // as Unity: every behaviour gets it (running) just after Awake
                 if (b.destroyed) return;
                 active = b.go.activeInHierarchy;
             }
@@ -257,7 +275,7 @@ namespace UnityEngine
                 var y = top.Current;
                 if (y is IEnumerator ie) { c.stack.Push(ie); continue; }
                 c.wait = y; c.waitFrame = Time.frameCount;
-                c.resumeAt = y is WaitForSeconds w ? Time.time + w.seconds : y is WaitForSecondsRealtime r ? Time.realtimeSinceStartup + r.seconds : 0;
+                c.resumeAt = y is WaitForSeconds w ? Time.time + w.seconds : 0;
                 return;
             }
         }
@@ -269,8 +287,6 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds _: return Time.time >= c.resumeAt - 1e-5f;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= c.resumeAt - 1e-5f;
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
                 case WWW w: return w.isDone;
                 case Coroutine other: return other.done;
                 default: return Time.frameCount > c.waitFrame;
@@ -453,7 +469,12 @@ namespace UnityEngine
         static object Remap(object v, Dictionary<Object, Object> map)
         {
             if (v is Object u) return map != null && map.TryGetValue(u, out var m) ? m : u;
-            if (v is Events.UnityEventBase) return Activator.CreateInstance(v.GetType());
+            if (v is Events.UnityEventBase e)
+            {
+                var n = (Events.UnityEventBase)Activator.CreateInstance(v.GetType());
+                foreach (var (t, m) in e.persistent) n.persistent.Add((map != null && map.TryGetValue(t, out var c) ? c : t, m));
+                return n;
+            }
             if (v is Array a) { var n = Array.CreateInstance(a.GetType().GetElementType(), a.Length); for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), map), i); return n; }
             if (v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
             { var n = (IList)Activator.CreateInstance(v.GetType()); foreach (var x in l) n.Add(Remap(x, map)); return n; }

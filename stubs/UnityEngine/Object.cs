@@ -16,7 +16,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && !this;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
+        public override string ToString() => name + " (" + GetType().FullName + ")";
         public int GetInstanceID() => base.GetHashCode();
 
         public static void Destroy(Object o) => Destroy(o, 0);

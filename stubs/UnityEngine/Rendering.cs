@@ -157,16 +157,18 @@ namespace UnityEngine
         public static GUILayoutOption Width(float w) => new GUILayoutOption("Width", w);
     }
 
-    // The Android OS is not here: Java calls return default values.
+    // The Android OS is not here: Java calls return default values (a Java object is a plain handle); a void call is logged.
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
-        public void Call(string method, params object[] args) { }
-        public T Call<T>(string method, params object[] args) => default;
-        public void CallStatic(string method, params object[] args) { }
-        public T CallStatic<T>(string method, params object[] args) => default;
-        public T Get<T>(string field) => default;
-        public T GetStatic<T>(string field) => default;
+        readonly string className;
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        static T Result<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
+        public void Call(string method, params object[] args) { Debug.Log("[Android] " + className + "." + method); }
+        public T Call<T>(string method, params object[] args) => Result<T>();
+        public void CallStatic(string method, params object[] args) { Debug.Log("[Android] " + className + "." + method); }
+        public T CallStatic<T>(string method, params object[] args) => Result<T>();
+        public T Get<T>(string field) => Result<T>();
+        public T GetStatic<T>(string field) => Result<T>();
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }

@@ -87,7 +87,6 @@ namespace UnityEngine
         [Obsolete] public static string loadedLevelName => EngineHost.loadedLevel;
         [Obsolete] public static void LoadLevel(string name) => EngineHost.pendingScene = name;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        public static void Quit() => Debug.Log("Application.Quit");
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback cb) { cb?.Invoke("", false, ""); return true; }
     }
 
@@ -101,10 +100,11 @@ namespace UnityEngine
         internal static void Load()
         {
             if (!File.Exists(FilePath)) return;
-            var s = JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath));
+            var s = JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), opts);
             ints = s.ints ?? ints; floats = s.floats ?? floats; strings = s.strings ?? strings;
         }
-        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(new Store { ints = ints, floats = floats, strings = strings }, new JsonSerializerOptions { WriteIndented = true }));
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(new Store { ints = ints, floats = floats, strings = strings }, opts));
+        static readonly JsonSerializerOptions opts = new JsonSerializerOptions { WriteIndented = true, TypeInfoResolver = new DefaultJsonTypeInfoResolver() };
         public static int GetInt(string key, int def = 0) => ints.TryGetValue(key, out var v) ? v : def;
         public static float GetFloat(string key, float def = 0) => floats.TryGetValue(key, out var v) ? v : def;
         public static string GetString(string key, string def = "") => strings.TryGetValue(key, out var v) ? v : def;

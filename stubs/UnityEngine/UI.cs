@@ -9,7 +9,17 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     [Serializable]
-    public abstract class UnityEventBase { }
+    public abstract class UnityEventBase
+    {
+        // Persistent calls, as a scene or prefab stores them (target, method name, public or not); Instantiate points
+        // a copy's calls at the copy of their target (EngineHost.AddPersistentListener).
+        internal List<(Object target, string method)> persistent = new List<(Object, string)>();
+        protected void InvokePersistent()
+        {
+            foreach (var (t, m) in persistent.ToArray())
+                t.GetType().GetMethod(m, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(t, null);
+        }
+    }
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
@@ -18,7 +28,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction a) => calls.Remove(a);
         public void RemoveAllListeners() => calls.Clear();
         public int ListenerCount => calls.Count;
-        public void Invoke() { foreach (var a in calls.ToArray()) a(); }
+        public void Invoke() { InvokePersistent(); foreach (var a in calls.ToArray()) a(); }
     }
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
