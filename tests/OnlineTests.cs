@@ -166,6 +166,26 @@ public class OnlineTests
         Assert.Contains("\"Session_ID\": 2", run.Prefs);
     }
 
+    [Fact]
+    public void EventsFiredBeforeFirebaseIsReadyAreQueuedThenSentInOrder()
+    {
+        var run = new PlayerRun().Run("wait 8");
+        int unity = run.Output.IndexOf("[UnityAnalytics] new_firstopen"), queued = run.Output.IndexOf("[FirebaseAnalytics] event new_firstopen");
+        Assert.True(unity >= 0 && queued > unity, run.Tail());
+        Assert.Matches(@"\[FirebaseAnalytics\] event new_firstopen\s+\[FirebaseAnalytics\] event song_start location=None name=First Steps level=0 song_unlock=Default", run.Output);
+    }
+
+    [Fact]
+    public void AppsFlyerCountersBucketByFiveUpToTheirMaximumThenN()
+    {
+        var run = new PlayerRun();
+        run.Env["TEST_MODE"] = "1";
+        run.Run("wait 8").Run("wait 3", "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show",
+            "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show");
+        var buckets = Regex.Matches(run.Output, @"AppflyerEvent: banner_ad_click_(\w+)");
+        Assert.Equal("1 5 5 5 10 N", string.Join(" ", System.Linq.Enumerable.Select(buckets, m => m.Groups[1].Value)));
+    }
+
     // ---------- notifications ----------
     [Fact]
     public void FirstGameSchedulesTheFourRemindersOnce()

@@ -8,42 +8,30 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public Material() { }
-        public Material(Material source) { name = source.name; foreach (var kv in source.colors) colors[kv.Key] = kv.Value; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string prop, Color c) => colors[prop] = c;
         public Color GetColor(string prop) => colors.TryGetValue(prop, out var c) ? c : Color.white;
-        public bool HasProperty(string prop) => true;
     }
 
     public class Renderer : Component
     {
         Material[] mats;
         public bool enabled = true;
-        public bool receiveShadows = true;
-        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
         public Material[] materials { get => mats ??= new[] { new Material { name = name } }; set => mats = value; }
-        public Material[] sharedMaterials { get => materials; set => materials = value; }
-        public Material material { get => materials[0]; set => materials = new[] { value }; }
-        public Material sharedMaterial { get => material; set => material = value; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Color color = Color.white; public Sprite sprite; }
-    public class TrailRenderer : Renderer { public Gradient colorGradient = new Gradient(); public float time = 5; public void Clear() { } }
+    public class SpriteRenderer : Renderer { public Color color = Color.white; }
+    public class TrailRenderer : Renderer { public Gradient colorGradient = new Gradient(); }
 
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
     }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public Color backgroundColor = Color.black;
-        public static Camera main => (Camera)EngineHost.Find(typeof(Camera), true).FirstOrDefaultObj();
     }
 
     public class Collider : Component
@@ -66,7 +54,6 @@ namespace UnityEngine
         Color[] pixels;
         public Texture2D(int width, int height) { base.width = width; base.height = height; pixels = new Color[width * height]; }
         public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-        public Color[] GetPixels() => (Color[])pixels.Clone();
         public Color[] GetPixels(int x, int y, int w, int h)
         {
             var r = new Color[w * h];
@@ -74,9 +61,7 @@ namespace UnityEngine
             return r;
         }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public void SetPixels(Color[] c) => pixels = (Color[])c.Clone();
         public void Apply() { }
-        public bool LoadImage(byte[] data) => data != null && data.Length > 0;
     }
     public class Sprite : Object
     {
@@ -88,18 +73,13 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         public ColorOverLifetimeModule colorOverLifetime = new ColorOverLifetimeModule();
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public class ColorOverLifetimeModule { public bool enabled; public MinMaxGradient color; }
+        public void Play() { }
+        public class ColorOverLifetimeModule { public MinMaxGradient color; }
         public struct MinMaxGradient
         {
-            public Gradient gradient; public Color color;
-            public MinMaxGradient(Gradient g) { gradient = g; color = Color.white; }
-            public MinMaxGradient(Color c) { gradient = null; color = c; }
-            public static implicit operator MinMaxGradient(Gradient g) => new MinMaxGradient(g);
-            public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
+            public Gradient gradient;
+            public static implicit operator MinMaxGradient(Gradient g) => new MinMaxGradient { gradient = g };
         }
     }
 
@@ -118,14 +98,6 @@ namespace UnityEngine
         public Keyframe[] keys;
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        public float Evaluate(float t)
-        {
-            if (keys.Length == 0) return 0;
-            if (t <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-                if (t <= keys[i].time) return Mathf.Lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
-            return keys[keys.Length - 1].value;
-        }
     }
 
     // Immediate-mode GUI: OnGUI is never called here, so these only keep the shapes the callers use.
@@ -139,7 +111,6 @@ namespace UnityEngine
         public static Color contentColor = Color.white;
         public static void Label(Rect r, string text, GUIStyle style) { }
         public static void DragWindow(Rect r) { }
-        public static void DragWindow() { }
     }
     public static class GUILayout
     {
@@ -150,9 +121,7 @@ namespace UnityEngine
         public static void BeginHorizontal(params GUILayoutOption[] o) { }
         public static void EndHorizontal() { }
         public static bool Button(GUIContent c, params GUILayoutOption[] o) => false;
-        public static bool Button(string c, params GUILayoutOption[] o) => false;
         public static bool Toggle(bool value, GUIContent c, params GUILayoutOption[] o) => value;
-        public static bool Toggle(bool value, string c, params GUILayoutOption[] o) => value;
         public static GUILayoutOption ExpandWidth(bool e) => new GUILayoutOption("ExpandWidth", e);
         public static GUILayoutOption Width(float w) => new GUILayoutOption("Width", w);
     }
@@ -172,9 +141,4 @@ namespace UnityEngine
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
-
-    static class FindExt
-    {
-        internal static Object FirstOrDefaultObj(this IEnumerable<Object> e) { foreach (var o in e) return o; return null; }
-    }
 }
