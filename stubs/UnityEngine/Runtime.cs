@@ -31,13 +31,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(message?.ToString() ?? "Null", LogType.Log, "");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(message?.ToString() ?? "Null", LogType.Warning, "Warning: ");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(message?.ToString() ?? "Null", LogType.Error, "Error: ");
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e)
         {
             var where = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim() ?? "";
@@ -69,21 +64,15 @@ namespace UnityEngine
         }
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string persistentDataPath { get; internal set; } = "";
         public static string dataPath { get; internal set; } = "";
         public static string streamingAssetsPath { get; internal set; } = "";
-        public static string temporaryCachePath => persistentDataPath;
         public static string identifier => Identifier;
-        public static string bundleIdentifier => Identifier;
         public static string productName => "Ball Run";
-        public static string companyName => "Example";
         public static string version => "1.0";
-        public static string unityVersion => "2018.4.0f1";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         [Obsolete] public static string loadedLevelName => EngineHost.loadedLevel;
         [Obsolete] public static void LoadLevel(string name) => EngineHost.pendingScene = name;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
@@ -121,33 +110,27 @@ namespace UnityEngine
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class Input
     {
-        static bool held, downPending, upPending, downNow, upNow;
+        static bool held, downPending, downNow;
         static Vector3 pos = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         static readonly HashSet<KeyCode> keysPending = new HashSet<KeyCode>(), keysNow = new HashSet<KeyCode>();
         internal static void Down(float x, float y) { pos = new Vector3(x, y, 0); held = true; downPending = true; }
         internal static void Move(float x, float y) => pos = new Vector3(x, y, 0);
-        internal static void Up() { held = false; upPending = true; }
+        internal static void Up() => held = false;
         internal static void Press(KeyCode k) => keysPending.Add(k);
         internal static void BeginFrame()
         {
-            downNow = downPending; upNow = upPending; downPending = upPending = false;
+            downNow = downPending; downPending = false;
             keysNow.Clear(); keysNow.UnionWith(keysPending); keysPending.Clear();
         }
-        internal static void EndFrame() { downNow = upNow = false; keysNow.Clear(); }
+        internal static void EndFrame() { downNow = false; keysNow.Clear(); }
         public static Vector3 mousePosition => pos;
         public static bool GetMouseButtonDown(int button) => button == 0 && downNow;
-        public static bool GetMouseButtonUp(int button) => button == 0 && upNow;
         public static bool GetMouseButton(int button) => button == 0 && (held || downNow);
         public static bool GetKeyDown(KeyCode key) => keysNow.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysNow.Contains(key);
-        public static bool GetKey(KeyCode key) => keysNow.Contains(key);
-        public static bool anyKeyDown => keysNow.Count > 0 || downNow;
     }
 
     public class TextAsset : Object
@@ -184,7 +167,6 @@ namespace UnityEngine
             if (o != null) cache[(path, type)] = o;
             return o;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class JsonUtility
@@ -235,9 +217,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => "device-" + Environment.MachineName.ToLowerInvariant();
-        public static string deviceModel => "Headless Android";
-        public static string operatingSystem => "Android OS (headless stand-in)";
-        public static int systemMemorySize => 4096;
     }
 
     public static class ScreenCapture
@@ -263,7 +242,6 @@ namespace UnityEngine
     }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : System.Collections.IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -282,11 +260,5 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI (Graphic, Text, Image, Button, ScrollRect, Toggle, CanvasRenderer), UnityEngine.Events,
+// Stand-in for Unity's UnityEngine.UI (Graphic, Text, Image, Button, ScrollRect, CanvasRenderer), UnityEngine.Events,
 // UnityEngine.U2D.SpriteAtlas, UnityEngine.Rendering.ShadowCastingMode and the namespaces the game only imports. Nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -25,9 +25,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction a) => calls.Add(a);
-        public void RemoveListener(UnityAction a) => calls.Remove(a);
-        public void RemoveAllListeners() => calls.Clear();
-        public int ListenerCount => calls.Count;
         public void Invoke() { InvokePersistent(); foreach (var a in calls.ToArray()) a(); }
     }
     [Serializable]
@@ -35,8 +32,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) => calls.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => calls.Remove(a);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg) { foreach (var a in calls.ToArray()) a(arg); }
     }
 }
@@ -58,13 +53,10 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public Material material;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => (RectTransform)transform;
         public CanvasRenderer canvasRenderer => gameObject.GetComponent<CanvasRenderer>();
         // No tweening here: the target alpha is applied at once.
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
-        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) => color = c;
         public virtual void SetNativeSize() { }
     }
     public abstract class MaskableGraphic : Graphic { }
@@ -73,7 +65,6 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
-        public TextAnchor alignment;
     }
 
     public class Image : MaskableGraphic
@@ -82,7 +73,6 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1;
-        public bool preserveAspect;
         public override void SetNativeSize()
         {
             if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
@@ -92,7 +82,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
     }
 
     public class Button : Selectable
@@ -101,24 +90,10 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        bool on;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-    }
-
     public class ScrollRect : UIBehaviour
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public RectTransform content;
-        public bool horizontal = true, vertical = true;
-        Vector2 pos = new Vector2(0, 1);
-        public Vector2 normalizedPosition { get => pos; set { if (pos == value) return; pos = value; onValueChanged.Invoke(value); } }
-        public float horizontalNormalizedPosition { get => pos.x; set => normalizedPosition = new Vector2(value, pos.y); }
-        public float verticalNormalizedPosition { get => pos.y; set => normalizedPosition = new Vector2(pos.x, value); }
     }
 }
 
