@@ -26,7 +26,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<Component> pending = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour b, string m, float at, float rate)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour b, string m, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object o, float at)> destroys = new List<(Object, float)>();
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         static readonly Dictionary<(Type, string), (MethodInfo m, int n)> msgCache = new Dictionary<(Type, string), (MethodInfo, int)>();
@@ -169,7 +169,7 @@ namespace UnityEngine
             bool on = active && b.enabled && b.awoken;
             if (on && !b.onEnabled) { b.onEnabled = true; Send(b, "OnEnable"); }
             else if (!on && b.onEnabled) { b.onEnabled = false; Send(b, "OnDisable"); }
-            if (!active) StopCoroutines(b, null, null);
+            if (!active) StopCoroutines(b);
         }
         internal static void SyncTree(GameObject g)
         {
@@ -222,8 +222,8 @@ namespace UnityEngine
         {
             if (c is not MonoBehaviour b || b.destroyed) return;
             if (b.onEnabled) { b.onEnabled = false; Send(b, "OnDisable"); }
-            StopCoroutines(b, null, null);
-            CancelInvoke(b, null);
+            StopCoroutines(b);
+            invokes.RemoveAll(i => i.b == (object)b);
             if (b.awoken) Send(b, "OnDestroy");
         }
 
@@ -301,22 +301,13 @@ namespace UnityEngine
                 if (Ready(c, endOfFrame)) Step(c);
             }
         }
-        internal static void StopCoroutines(MonoBehaviour b, Coroutine one, IEnumerator e)
-        {
-            foreach (var c in coroutines)
-                if (c.owner == (object)b && (one == null && e == null || c == one || c.stack.Contains(e))) c.done = true;
-        }
-        internal static void AddInvoke(MonoBehaviour b, string m, float delay, float rate) => invokes.Add((b, m, Time.time + delay, rate));
-        internal static void CancelInvoke(MonoBehaviour b, string m) => invokes.RemoveAll(i => i.b == (object)b && (m == null || i.m == m));
-        internal static bool IsInvoking(MonoBehaviour b, string m) => invokes.Any(i => i.b == (object)b && i.m == m);
+        internal static void StopCoroutines(MonoBehaviour b) { foreach (var c in coroutines) if (c.owner == (object)b) c.done = true; }
+        internal static void AddInvoke(MonoBehaviour b, string m, float delay) => invokes.Add((b, m, Time.time + delay));
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())
             {
-                if (i.at > Time.time + 1e-5f || !invokes.Contains(i)) continue;
-                invokes.Remove(i);
-                if (!i.b) continue;
-                if (i.rate >= 0) invokes.Add((i.b, i.m, i.at + Math.Max(i.rate, 1e-3f), i.rate));
+                if (i.at > Time.time + 1e-5f || !invokes.Remove(i) || !i.b) continue;
                 var m = FindMethod(i.b.GetType(), i.m);
                 if (m == null) { Debug.LogError("Trying to Invoke method: " + i.b.GetType().Name + "." + i.m + " couldn't be called."); continue; }
                 try { m.Invoke(i.b, null); }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object u ? this == u : o == null && !this;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
-        public int GetInstanceID() => base.GetHashCode();
 
         public static void Destroy(Object o) => Destroy(o, 0);
         public static void Destroy(Object o, float t) { if (o) EngineHost.ScheduleDestroy(o, t); }
@@ -29,15 +28,8 @@ namespace UnityEngine
         }
         public static Object FindObjectOfType(Type t) => EngineHost.Find(t, true).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type t) => EngineHost.Find(t, true).ToArray();
-        public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.Find(typeof(T), true).Cast<T>().ToArray();
-        public static Object Instantiate(Object o) => EngineHost.Clone(o, null, null, null);
         public static Object Instantiate(Object o, Vector3 pos, Quaternion rot) => EngineHost.Clone(o, pos, rot, null);
-        public static Object Instantiate(Object o, Transform parent) => EngineHost.Clone(o, null, null, parent);
-        public static T Instantiate<T>(T o) where T : Object => (T)EngineHost.Clone(o, null, null, null);
         public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot) where T : Object => (T)EngineHost.Clone(o, pos, rot, null);
-        public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot, Transform parent) where T : Object => (T)EngineHost.Clone(o, pos, rot, parent);
-        public static T Instantiate<T>(T o, Transform parent) where T : Object => (T)EngineHost.Clone(o, null, null, parent);
     }
 
     public class Component : Object
@@ -49,10 +41,7 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T[] GetComponents<T>() => go.GetComponents<T>();
     }
@@ -68,16 +57,8 @@ namespace UnityEngine
     {
         internal bool awoken, onEnabled, started;
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)EngineHost.FindMethod(GetType(), method)?.Invoke(this, null));
-        public void StopCoroutine(Coroutine c) => EngineHost.StopCoroutines(this, c, null);
-        public void StopCoroutine(IEnumerator e) => EngineHost.StopCoroutines(this, null, e);
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null, null);
-        public void Invoke(string method, float delay) => EngineHost.AddInvoke(this, method, delay, -1);
-        public void InvokeRepeating(string method, float delay, float rate) => EngineHost.AddInvoke(this, method, delay, rate);
-        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
-        public void CancelInvoke(string method) => EngineHost.CancelInvoke(this, method);
-        public bool IsInvoking(string method) => EngineHost.IsInvoking(this, method);
-        public static void print(object o) => Debug.Log(o);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
+        public void Invoke(string method, float delay) => EngineHost.AddInvoke(this, method, delay);
     }
 
     public sealed class GameObject : Object
@@ -107,7 +88,6 @@ namespace UnityEngine
                 return false;
             }
         }
-        public bool CompareTag(string t) => tag == t;
         public void SetActive(bool value)
         {
             if (activeSelf_ == value) return;
@@ -124,7 +104,6 @@ namespace UnityEngine
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
@@ -138,7 +117,5 @@ namespace UnityEngine
             return list.ToArray();
         }
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.AllObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject Find(string name) => EngineHost.AllObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 }
