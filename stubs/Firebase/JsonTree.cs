@@ -1,5 +1,5 @@
 // Part of the Firebase stand-in (stubs/Firebase): turns JSON text into the value shapes Firebase hands out
-// (Dictionary<string, object>, List<object>, long, double, string, bool, null) and back.
+// (Dictionary<string, object>, List<object>, long, double, string, bool, null; read by MiniJSON's converter) and back.
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -11,29 +11,7 @@ namespace Firebase
         public static object Parse(string text)
         {
             using (JsonDocument doc = JsonDocument.Parse(text, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
-                return From(doc.RootElement);
-        }
-
-        public static object From(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> d = new Dictionary<string, object>();
-                    foreach (JsonProperty p in e.EnumerateObject()) d[p.Name] = From(p.Value);
-                    return d;
-                case JsonValueKind.Array:
-                    List<object> l = new List<object>();
-                    foreach (JsonElement x in e.EnumerateArray()) l.Add(From(x));
-                    return l;
-                case JsonValueKind.String: return e.GetString();
-                case JsonValueKind.Number:
-                    long n;
-                    return e.TryGetInt64(out n) ? (object)n : e.GetDouble();
-                case JsonValueKind.True: return true;
-                case JsonValueKind.False: return false;
-                default: return null;
-            }
+                return Facebook.MiniJSON.Json.Value(doc.RootElement);
         }
 
         /// <summary>A deep copy in Firebase's shapes: integers become long, other numbers double,

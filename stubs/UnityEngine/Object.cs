@@ -70,7 +70,6 @@ namespace UnityEngine
         public bool isStatic;
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, EngineHost.assetDepth > 0) { }
-        public GameObject(string name, params Type[] comps) : this(name) { foreach (var t in comps) AddComponent(t); }
         internal GameObject(string name, bool asAsset)
         {
             this.name = name; asset = asAsset;
