@@ -173,6 +173,16 @@ public class HomeTests
     }
 
     [Fact]
+    public void GodModeFromSettingsKeepsTheBallAliveOnAWrongColour()
+    {
+        // GameTests' death run (song-0, tap) fails the song by then; with god mode toggled on it rides on to the next road.
+        var run = Returning().Run("wait 6", "click btnSettings", "click btnGodMode", "click song-0/BtnPlay", "wait 5", "tap", "wait 9",
+            "call InfiniteRun.GetCurrSplineId");
+        run.HasNot("song_fail");
+        run.Has("GetCurrSplineId = 1");
+    }
+
+    [Fact]
     public void ALanguageWithoutAColumnFallsBackToEnglish()
     {
         var run = Returning();
