@@ -101,8 +101,8 @@ static class Program
         if (dot < 0) { Say("error: usage call TYPE.METHOD [ARG…]"); return; }
         string typeName = a[0].Substring(0, dot), method = a[0].Substring(dot + 1);
         var args = a.Skip(1).ToArray();
-        var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => { try { return x.GetTypes(); } catch { return new Type[0]; } })
-            .FirstOrDefault(t => t.FullName == typeName) ?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => { try { return x.GetTypes(); } catch { return new Type[0]; } }).FirstOrDefault(t => t.Name == typeName);
+        var types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(x => { try { return x.GetTypes(); } catch { return new Type[0]; } }).ToArray();
+        var type = types.FirstOrDefault(t => t.FullName == typeName) ?? types.FirstOrDefault(t => t.Name == typeName);
         if (type == null) { Say("error: no type " + typeName); return; }
         object target = null;
         if (typeof(Component).IsAssignableFrom(type))

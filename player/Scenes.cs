@@ -116,14 +116,7 @@ public static class Scenes
         var achievements = Add<AchievementUI>("AchievementUI", canvas);
         achievements.viewPort = Add<RectTransform>("viewPort", Window(achievements, false));
         achievements.contents = Add<RectTransform>("contents", achievements.viewPort);
-        var premium = Add<PremiumShop>("PremiumShop", canvas);
-        var pw = Window(premium, false);
-        premium.viewPort = Add<RectTransform>("viewPort", pw);
-        premium.shopList = Add<RectTransform>("shopList", premium.viewPort);
-        premium.sprCurrency = Add<Image>("sprCurrency", pw);
-        premium.lbCurrency = Add<Text>("lbCurrency", pw);
-        premium.btnCloseSub = Btn(pw, "btnCloseSub");
-        premium.shopPrefab = Row<ShopObject>(premium.transform);
+        Premium(canvas);
         var free = Add<FreeItemShop>("FreeItemShop", canvas);
         free.shopList = Add<RectTransform>("shopList", Window(free, false));
         Window(Add<PurchaseShop>("PurchaseShop", canvas), false);
@@ -245,16 +238,25 @@ public static class Scenes
         end.lbNewSongName = Add<Text>("lbNewSongName", end.objNewSong.transform);
 
         // The premium shop that a continue without enough diamonds opens, as on the home screen.
-        var premium = Add<PremiumShop>("PremiumShop");
-        var pw = Window(premium, false);
-        premium.viewPort = Add<RectTransform>("viewPort", pw);
-        premium.shopList = Add<RectTransform>("shopList", premium.viewPort);
-        premium.btnCloseSub = Btn(pw, "btnCloseSub");
+        Premium(null);
 
         // The mystery-box reward also fades in as a whole (its Window's own image is taken out of the fade).
         var mistery = Add<MisteryBoxReward>("MisteryBoxReward");
         mistery.windowAnimation = WAnimation.FADE;
         Window(mistery, true);
+    }
+
+    /// <summary>The premium shop popup: its list, currency label and close button in its hidden window.</summary>
+    static void Premium(Transform parent)
+    {
+        var premium = Add<PremiumShop>("PremiumShop", parent);
+        var pw = Window(premium, false);
+        premium.viewPort = Add<RectTransform>("viewPort", pw);
+        premium.shopList = Add<RectTransform>("shopList", premium.viewPort);
+        premium.sprCurrency = Add<Image>("sprCurrency", pw);
+        premium.lbCurrency = Add<Text>("lbCurrency", pw);
+        premium.btnCloseSub = Btn(pw, "btnCloseSub");
+        premium.shopPrefab = Row<ShopObject>(premium.transform);
     }
 
     /// <summary>The shop tab: each page (BallShop, RoadShop, TreasureShop) holds its list, labels and buttons;

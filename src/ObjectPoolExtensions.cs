@@ -64,11 +64,8 @@ public static class ObjectPoolExtensions
 
 public enum AnchorPresets
 {
-    TopLeft, TopCenter, TopRight,
-    MiddleLeft, MiddleCenter, MiddleRight,
-    BottomLeft, BottonCenter, BottomRight,
-    VertStretchLeft, VertStretchRight, VertStretchCenter,
-    HorStretchTop, HorStretchMiddle, HorStretchBottom,
+    VertStretchCenter,
+    HorStretchMiddle,
     StretchAll
 }
 
@@ -96,27 +93,14 @@ public static class TransformExtensions
     }
 
     /// <summary>Sets the anchors of a preset, the pivot at the anchors' middle and the offset as anchoredPosition.</summary>
-    public static void SetAnchor(this RectTransform trans, AnchorPresets preset, int offsetX = 0, int offsetY = 0)
+    public static void SetAnchor(this RectTransform trans, AnchorPresets preset, int offsetX, int offsetY)
     {
         Vector2 min, max;
         switch (preset)
         {
-            case AnchorPresets.TopLeft: min = max = new Vector2(0, 1); break;
-            case AnchorPresets.TopCenter: min = max = new Vector2(0.5f, 1); break;
-            case AnchorPresets.TopRight: min = max = new Vector2(1, 1); break;
-            case AnchorPresets.MiddleLeft: min = max = new Vector2(0, 0.5f); break;
-            case AnchorPresets.MiddleRight: min = max = new Vector2(1, 0.5f); break;
-            case AnchorPresets.BottomLeft: min = max = new Vector2(0, 0); break;
-            case AnchorPresets.BottonCenter: min = max = new Vector2(0.5f, 0); break;
-            case AnchorPresets.BottomRight: min = max = new Vector2(1, 0); break;
-            case AnchorPresets.VertStretchLeft: min = new Vector2(0, 0); max = new Vector2(0, 1); break;
-            case AnchorPresets.VertStretchRight: min = new Vector2(1, 0); max = new Vector2(1, 1); break;
             case AnchorPresets.VertStretchCenter: min = new Vector2(0.5f, 0); max = new Vector2(0.5f, 1); break;
-            case AnchorPresets.HorStretchTop: min = new Vector2(0, 1); max = new Vector2(1, 1); break;
             case AnchorPresets.HorStretchMiddle: min = new Vector2(0, 0.5f); max = new Vector2(1, 0.5f); break;
-            case AnchorPresets.HorStretchBottom: min = new Vector2(0, 0); max = new Vector2(1, 0); break;
-            case AnchorPresets.StretchAll: min = new Vector2(0, 0); max = new Vector2(1, 1); break;
-            default: min = max = new Vector2(0.5f, 0.5f); break;
+            default: min = new Vector2(0, 0); max = new Vector2(1, 1); break;
         }
         trans.anchorMin = min;
         trans.anchorMax = max;

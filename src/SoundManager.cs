@@ -2,16 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the UI sound effects by key when sound is on. There is no audio output here, so a play
-/// only records the key, counts it and logs it.
+/// only logs the key.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
     public static SoundManager instance;
-
-    [HideInInspector]
-    public SoundKey lastKey;
-    [HideInInspector]
-    public int playCount;
 
     void Awake()
     {
@@ -25,8 +20,6 @@ public class SoundManager : MonoBehaviour
     public void Play(SoundKey key)
     {
         if (!PlayerData.Instance.IsSoundOn) return;
-        lastKey = key;
-        playCount++;
         Debug.Log("Sound " + key);
     }
 }

@@ -102,8 +102,6 @@ namespace UnityEngine
         public static void SetString(string key, string v) { Remove(key); strings[key] = v; }
         public static bool HasKey(string key) => ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key);
         static void Remove(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
-        public static void DeleteKey(string key) => Remove(key);
-        public static void DeleteAll() { ints.Clear(); floats.Clear(); strings.Clear(); }
     }
 
     public static class Screen
@@ -201,14 +199,6 @@ namespace UnityEngine
         {
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             return string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, opts);
-        }
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            using var doc = JsonDocument.Parse(json);
-            for (var t = target.GetType(); t != null && t != typeof(object) && t != typeof(Object) && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (EngineHost.Serialized(f) && doc.RootElement.TryGetProperty(f.Name, out var e)) f.SetValue(target, e.Deserialize(f.FieldType, opts));
         }
     }
 

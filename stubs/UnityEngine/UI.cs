@@ -42,7 +42,6 @@ namespace UnityEngine
     {
         float alpha = 1;
         public void SetAlpha(float a) => alpha = a;
-        public float GetAlpha() => alpha;
     }
 }
 

@@ -43,18 +43,13 @@ namespace UnityEngine
         public float progress => task.IsCompleted ? 1 : 0;
         public string error => isDone ? task.Result.error : null;
         public byte[] bytes => isDone ? task.Result.data ?? new byte[0] : new byte[0];
-        public int bytesDownloaded => bytes.Length;
-        public string text => Decode(bytes);
         public Texture2D texture => new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
         public AudioClip GetAudioClip() => new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
-        public AudioClip GetAudioClip(bool threeD) => GetAudioClip();
-        public AudioClip GetAudioClip(bool threeD, bool stream) => GetAudioClip();
         public void Dispose() { }
         internal static string Decode(byte[] b)
         {
             int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
             return Encoding.UTF8.GetString(b, skip, b.Length - skip);
         }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
     }
 }

@@ -18,7 +18,7 @@ namespace Evvezo.Data
     /// </summary>
     public static class NoteGeneration
     {
-        public const string Header = "NOTESHEET 1";
+        const string Header = "NOTESHEET 1";
 
         public static void LoadFileContent(byte[] data, Difficulty difficulty, Action<List<NoteData>> onSuccess, Action<string> onError)
         {

@@ -29,35 +29,16 @@ namespace FluffyUnderware.DevTools
         }
     }
 
-    /// <summary>Measures Start..Stop spans and keeps the last Size of them (milliseconds).</summary>
+    /// <summary>Times a Start..Stop span (the game only starts and stops it; nothing reads it).</summary>
     public class TimeMeasure
     {
-        readonly int mSize;
-        readonly Queue<double> mSpans = new Queue<double>();
         readonly Stopwatch mWatch = new Stopwatch();
 
-        public TimeMeasure(int size) { mSize = Math.Max(1, size); }
+        public TimeMeasure(int size) { }
 
         public void Start() { mWatch.Restart(); }
 
-        public void Stop()
-        {
-            mWatch.Stop();
-            mSpans.Enqueue(mWatch.Elapsed.TotalMilliseconds);
-            while (mSpans.Count > mSize) mSpans.Dequeue();
-        }
-
-        public double LastMS { get { return mWatch.Elapsed.TotalMilliseconds; } }
-
-        public double AverageMS
-        {
-            get
-            {
-                double sum = 0;
-                foreach (double s in mSpans) sum += s;
-                return mSpans.Count == 0 ? 0 : sum / mSpans.Count;
-            }
-        }
+        public void Stop() { mWatch.Stop(); }
     }
 
     public static class DTUtility
