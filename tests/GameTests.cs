@@ -25,7 +25,7 @@ public class GameTests
         return run.Run("wait 8");
     }
 
-    static int Pref(PlayerRun run, string key) => int.Parse(Regex.Match(run.Prefs, "\"" + key + "\":\\s*(-?\\d+)").Groups[1].Value);
+    static int Pref(PlayerRun run, string key) => int.Parse(run.Pref(key));
 
     [Fact]
     public void PricedSongIsDownloadedAndDownloadedAgainWhenItsVersionChanges()

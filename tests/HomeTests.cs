@@ -21,8 +21,7 @@ public class HomeTests
 
     static string SecondsAgo(double s) => (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0 - s).ToString("R", CultureInfo.InvariantCulture);
     static int Today => (int)(DateTime.Today - new DateTime(1970, 1, 1)).TotalDays;
-    static int Int(PlayerRun run, string key) => JsonNode.Parse(run.Prefs)["ints"][key].GetValue<int>();
-    static string Str(PlayerRun run, string key) => (string)JsonNode.Parse(run.Prefs)["strings"][key];
+    static int Int(PlayerRun run, string key) => int.Parse(run.Pref(key));
 
     [Fact]
     public void TabsSlideThePanelsAndBackReturnsHome()
@@ -75,7 +74,7 @@ public class HomeTests
         run.Has("Unlock Achievement: Song bought with gold");
         run.Has("CheckResource");
         Assert.Equal(0, Int(run, "PlayerGold"));
-        Assert.Equal("0,1", Str(run, "UnlockedLevel"));
+        Assert.Equal("0,1", run.Pref("UnlockedLevel"));
         run.Run("wait 6", "show song-1");
         run.Has("SongName: Golden Road");
         run.HasNot("value: 100");
@@ -98,7 +97,7 @@ public class HomeTests
     public void AnAdUnlocksItsSongAndTryingPlaysALockedOne()
     {
         var run = Returning().Run("wait 6", "click song-3/BtnUnlockAds", "wait 1", "show song-3", "click song-2/BtnTry", "wait 1");
-        Assert.Equal("0,3", Str(run, "UnlockedLevel"));
+        Assert.Equal("0,3", run.Pref("UnlockedLevel"));
         run.Has("Unlock Achievement: Song unlocked by ad");
         run.Has("CheckResource");
         Assert.Equal(2, Int(run, "LastSongId"));
@@ -142,7 +141,7 @@ public class HomeTests
         run.Has("Show Achievement Notice!");
         run.Has("Name: Unlock a song with a video");
         run.Has("lbLive: 15/12");
-        Assert.Equal("13", Str(run, "ReceivedAchievement"));
+        Assert.Equal("13", run.Pref("ReceivedAchievement"));
     }
 
     [Fact]
@@ -190,7 +189,7 @@ public class HomeTests
         run.Run("wait 6", "click btnSettings", "click btnLanguage", "click Spanish", "show lbFreeItems", "click German", "show lbFreeItems");
         run.Has("lbFreeItems: ARTÍCULOS GRATIS");
         run.Has("> show lbFreeItems\nlbFreeItems at (0.0, 0.0, 0.0)\nlbFreeItems: FREE ITEMS");
-        Assert.Equal("German", Str(run, "Language"));
+        Assert.Equal("German", run.Pref("Language"));
     }
 
     [Fact]

@@ -51,6 +51,15 @@ public class PlayerRun
     /// <summary>The PlayerPrefs the game saved at quit.</summary>
     public string Prefs => File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json"));
 
+    /// <summary>A saved PlayerPrefs value (an int, float or string) as text, "" when it isn't saved.</summary>
+    public string Pref(string key)
+    {
+        var prefs = System.Text.Json.Nodes.JsonNode.Parse(Prefs);
+        foreach (var kind in new[] { "ints", "floats", "strings" })
+            if (prefs[kind]?[key] is System.Text.Json.Nodes.JsonNode v) return v.ToString();
+        return "";
+    }
+
     public void Has(string text) => Assert.True(Output.Contains(text), $"expected \"{text}\" in output:\n{Tail()}");
     public void HasNot(string text) => Assert.False(Output.Contains(text), $"unexpected \"{text}\" in output:\n{Tail()}");
     public string Tail() => Output.Length > 6000 ? Output.Substring(Output.Length - 6000) : Output;

@@ -17,8 +17,6 @@ public class ShopTests
         return run;
     }
 
-    static string Pref(PlayerRun run, string key) => Regex.Match(run.Prefs, "\"" + key + "\": (\"[^\"]*\"|[^,\\s]*)").Groups[1].Value.Trim('"');
-
     [Fact]
     public void BallAndRoadShopsUnlockWithGoldOrAnAdAndSelect()
     {
@@ -34,10 +32,10 @@ public class ShopTests
         Assert.Equal(2, Regex.Matches(run.Output, "lbGold: 800").Count);
         run.Has("error: no active object View3DBall/Ball");
         run.Has("lbGold: 500");
-        Assert.Equal("1,2,4", Pref(run, "UnlockedBall"));
-        Assert.Equal("1,2", Pref(run, "UnlockedRoad"));
-        Assert.Equal(("2", "2"), (Pref(run, "CurrBall"), Pref(run, "CurrRoad")));
-        Assert.Equal(("2", "1"), (Pref(run, "achi-BUY_BALL"), Pref(run, "achi-BUY_ROAD")));
+        Assert.Equal("1,2,4", run.Pref("UnlockedBall"));
+        Assert.Equal("1,2", run.Pref("UnlockedRoad"));
+        Assert.Equal(("2", "2"), (run.Pref("CurrBall"), run.Pref("CurrRoad")));
+        Assert.Equal(("2", "1"), (run.Pref("achi-BUY_BALL"), run.Pref("achi-BUY_ROAD")));
     }
 
     [Fact]
@@ -54,8 +52,8 @@ public class ShopTests
         run.Has("lbDiamon: 5");
         run.Has("LbReceived");
         double now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        Assert.InRange(double.Parse(Pref(run, "TimeResetFreeGold"), System.Globalization.CultureInfo.InvariantCulture), now + 86000, now + 86500);
-        Assert.InRange(double.Parse(Pref(run, "Infinite24hLive"), System.Globalization.CultureInfo.InvariantCulture), now + 86000, now + 86500);
+        Assert.InRange(double.Parse(run.Pref("TimeResetFreeGold"), System.Globalization.CultureInfo.InvariantCulture), now + 86000, now + 86500);
+        Assert.InRange(double.Parse(run.Pref("Infinite24hLive"), System.Globalization.CultureInfo.InvariantCulture), now + 86000, now + 86500);
     }
 
     [Fact]
@@ -83,7 +81,7 @@ public class ShopTests
         run.Has("Value: Lucky Ball");
         run.Has("error: no active object shopList/item-4");
         run.Has("Value: Neon Road");
-        Assert.Equal("1,4", Pref(run, "UnlockedBall"));
+        Assert.Equal("1,4", run.Pref("UnlockedBall"));
     }
 
     [Fact]
@@ -109,7 +107,7 @@ public class ShopTests
         run.Has("error: no active button BallShop/BtnUnlockADS");
         run.Has("lbGold: 800");
         run.HasNot("IronSource: rewarded video");
-        Assert.Equal("1", Pref(run, "achi-BUY_BALL"));
+        Assert.Equal("1", run.Pref("achi-BUY_BALL"));
     }
 
     [Fact]
@@ -121,7 +119,7 @@ public class ShopTests
         run.Has("[IAP] purchase treasure-12: not paid");
         run.Has("[IAP] purchase treasure-21: not paid");
         run.Has("lbGold: 100");
-        Assert.Equal(("", "", "100"), (Pref(run, "ADSOn"), Pref(run, "VIP"), Pref(run, "PlayerGold")));
+        Assert.Equal(("", "", "100"), (run.Pref("ADSOn"), run.Pref("VIP"), run.Pref("PlayerGold")));
     }
 
     [Fact]
@@ -133,7 +131,7 @@ public class ShopTests
         run.Run("wait 6", "click btnShop", "wait 1", "click item-12/BtnPayUSD", "click item-30/BtnPayUSD", "wait 1", "show lbGold");
         run.Has("[IAP] initialized with 2 products");
         run.Has("lbGold: 2100");
-        Assert.Equal(("2100", "1,3"), (Pref(run, "PlayerGold"), Pref(run, "UnlockedBall")));
+        Assert.Equal(("2100", "1,3"), (run.Pref("PlayerGold"), run.Pref("UnlockedBall")));
     }
 
     [Fact]
@@ -146,7 +144,7 @@ public class ShopTests
         run.Run("wait 6", "click btnShop", "wait 1", "call UISupport.ShowPopup RemoveADS 0", "wait 1", "click 4.BtnBuyNow", "wait 1");
         run.Has("[IAP] purchase treasure-21: paid");
         run.Has("IronSource: banner hidden");
-        Assert.Equal("0", Pref(run, "ADSOn"));
+        Assert.Equal("0", run.Pref("ADSOn"));
         run.Run("wait 6", "call AdsManager.RequestInterstitialVideo", "wait 1");
         run.HasNot("IronSource: banner loaded");
         run.HasNot("IronSource: interstitial shown");
@@ -173,7 +171,7 @@ public class ShopTests
         run.Has("lbGold: 100");
         run.Has("lbDiamon: 15");
         Assert.DoesNotContain("UnlockedBall", run.Prefs);
-        Assert.Equal("1,3", Pref(run, "UnlockedRoad"));
-        Assert.Equal(("0", "1"), (Pref(run, "achi-BUY_BALL"), Pref(run, "achi-BUY_ROAD")));
+        Assert.Equal("1,3", run.Pref("UnlockedRoad"));
+        Assert.Equal(("0", "1"), (run.Pref("achi-BUY_BALL"), run.Pref("achi-BUY_ROAD")));
     }
 }
