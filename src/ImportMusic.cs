@@ -67,7 +67,7 @@ public class ImportMusic : PopupUI
             UISupport.Instance.ShowNoticeMessage("MISSING MP3 FILE!");
             return;
         }
-        if(!File.Exists(FileSelector.Instance.selectedSongPath.Replace(".mp3", ".bin")))
+        if(!File.Exists(Path.ChangeExtension(FileSelector.Instance.selectedSongPath, ".bin")))
         {
             Close();
             UISupport.Instance.ShowNoticeMessage("MISSING BIN FILE!");
@@ -84,7 +84,7 @@ public class ImportMusic : PopupUI
         }
 
         UISupport.Instance.CopyFile(FileSelector.Instance.selectedSongPath, UISupport.GetPersistentPath() + "Songs/" + name + ".mp3");
-        UISupport.Instance.CopyFile(FileSelector.Instance.selectedSongPath.Replace(".mp3", ".bin"), UISupport.GetPersistentPath() + "Songs/" + name + ".bin");
+        UISupport.Instance.CopyFile(Path.ChangeExtension(FileSelector.Instance.selectedSongPath, ".bin"), UISupport.GetPersistentPath() + "Songs/" + name + ".bin");
     }
 
     public void ImportDone()

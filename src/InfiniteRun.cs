@@ -359,7 +359,7 @@ public partial class InfiniteRun : MonoBehaviour
 
             if (listSwitchColor.Count >= 1)
             {
-                for (int i = 1; i < listSwitchColor.Count; i++)
+                for (int i = 0; i < listSwitchColor.Count; i++)
                 {
                     if (!listSwitchColor[i].isSwitched)
                     {

@@ -1,12 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the UI sound effects by key when sound is on. There is no audio output here, so a play
-/// only logs the key.
+/// Plays the UI sound effects by key through AudioPlayer, which skips them when sound is off. A key's clip is loaded on
+/// its first play (AudioPlayer ignores a name already loaded); the plays take AudioPlayer's channels in turn.
 /// </summary>
 public class SoundManager : MonoBehaviour
 {
     public static SoundManager instance;
+    private int channel;
 
     void Awake()
     {
@@ -19,7 +20,8 @@ public class SoundManager : MonoBehaviour
 
     public void Play(SoundKey key)
     {
-        if (!PlayerData.Instance.IsSoundOn) return;
-        Debug.Log("Sound " + key);
+        AudioPlayer.Load(key.ToString());
+        AudioPlayer.Play(channel, key.ToString());
+        channel = (channel + 1) % FindObjectOfType<AudioPlayer>().numChannels;
     }
 }

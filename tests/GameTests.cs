@@ -137,6 +137,17 @@ public class GameTests
     }
 
     [Fact]
+    public void ContinueBeforeTheRoadsColourGateTakesTheColourInForceThere()
+    {
+        // Road 1: a ball, a colour gate, a ball of the gate's colour, a wrong one at 7 s; the continue restarts before the gate.
+        var run = Returning(Sheet("1,1", "3,4", "4.5,1", "6,0", "6,1", "6,2", "6.5,1", "7,0", "9,4", "10,1", "11,1"));
+        run.Remote["Continues"] = "\"5|7|9\"";
+        run.Run("wait 6", "click song-1/BtnUnlock", "wait 5", "tap", "wait 10", "click BtnDiamond", "wait 1.5", "tap", "wait 6");
+        // Both runs die at the wrong ball (63%): the continued one passed road 1's first ball in the start colour.
+        Assert.Equal(2, Regex.Matches(run.Output, @"\[UnityAnalytics\] song_fail .* progress=63 ").Count);
+    }
+
+    [Fact]
     public void ContinueWithTooFewDiamondsOpensTheShopAndTheCountdownEndsTheGame()
     {
         var run = Returning(Killer("7"));

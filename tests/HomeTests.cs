@@ -161,13 +161,14 @@ public class HomeTests
     {
         var run = Returning().Run("wait 6", "show lbFreeItems", "click btnSettings", "click btnSound", "click btnMusic",
             "click btnLanguage", "click German", "show lbFreeItems", "show LeaderBoard");
+        run.Has("[SoundPool] play CLICK.mp3");
         run.Has("lbFreeItems: FREE ITEMS");
         run.Has("lbFreeItems: GRATIS-ARTIKEL");
         run.Has("diamondText: HOL DIR 20 GRATIS-DIAMANTEN");
         Assert.Equal(0, Int(run, "SoundOn"));
         Assert.Equal(0, Int(run, "MusicOn"));
         run.Run("wait 6", "click btnShop", "show lbFreeItems");
-        run.HasNot("Sound CLICK");
+        run.HasNot("[SoundPool] play CLICK.mp3");
         run.Has("lbFreeItems: GRATIS-ARTIKEL");
     }
 

@@ -18,13 +18,13 @@ public class MusicTests
         return (run.Run("wait 8"), sdcard);
     }
 
-    /// <summary>Puts a song on the device: its .mp3 and, when asked, the .bin beside it.</summary>
-    static string Song(string folder, string name, bool withBin = true)
+    /// <summary>Puts a song on the device: its .mp3 (or .MP3) and, when asked, the .bin beside it.</summary>
+    static string Song(string folder, string name, bool withBin = true, string mp3 = ".mp3")
     {
         Directory.CreateDirectory(folder);
-        File.Copy(Bundled + ".mp3", Path.Combine(folder, name + ".mp3"));
+        File.Copy(Bundled + ".mp3", Path.Combine(folder, name + mp3));
         if (withBin) File.Copy(Bundled + ".bin", Path.Combine(folder, name + ".bin"));
-        return Path.Combine(folder, name + ".mp3");
+        return Path.Combine(folder, name + mp3);
     }
 
     [Fact]
@@ -52,7 +52,7 @@ public class MusicTests
     public void ImportAddsAnUnlockedSongThatPlaysFromTheHomeList()
     {
         var (run, sdcard) = Returning();
-        Song(Path.Combine(sdcard, "Music"), "MyVeryLongSongNameForTesting");
+        Song(Path.Combine(sdcard, "Music"), "MyVeryLongSongNameForTesting", mp3: ".MP3");
         run.Run("wait 6", "click btnSelect", "wait 1", "click Content/0", "wait 1", "click Content/1", "wait 1",
             "show ImportMusic(Clone)", "click 4.BtnImport", "wait 2", "show NoticeMessage(Clone)", "show song-6");
         run.Has("3.Name: MyVeryLongSongNameFo...");
@@ -142,7 +142,7 @@ public class MusicTests
     public void AnMp3WithoutItsBinImportsNothing()
     {
         var (run, sdcard) = Returning();
-        Song(Path.Combine(sdcard, "Music"), "Lonely", withBin: false);
+        Song(Path.Combine(sdcard, "Music"), "Lonely", withBin: false, mp3: ".MP3");
         string config = File.ReadAllText(Path.Combine(run.DataDir, "songconfig.csv"));
         run.Run("wait 6", "click btnSelect", "wait 1", "click Content/0", "wait 1", "click Content/1", "wait 1", "click 4.BtnImport", "wait 2", "show NoticeMessage(Clone)");
         run.Has("2.Message: MISSING BIN FILE!");

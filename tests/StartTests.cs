@@ -15,7 +15,7 @@ public class StartTests
         run.Has("Loaded 23 shop item");
         run.Has("Loaded 17 achievement item");
         // The loading animation (its sound) runs once the data is loaded, then the first-play path asks for the game scene.
-        int loaded = run.Output.IndexOf("Loaded 17 achievement item"), anim = run.Output.IndexOf("Sound LOADING");
+        int loaded = run.Output.IndexOf("Loaded 17 achievement item"), anim = run.Output.IndexOf("[SoundPool] play LOADING.mp3");
         Assert.True(loaded >= 0 && anim > loaded && run.Output.IndexOf("CheckResource") > anim, run.Tail());
         run.Has("ReadBinFile");
         Assert.True(File.Exists(Path.Combine(run.DataDir, "Songs", "tutorial.bin")));

@@ -2,6 +2,7 @@
 // AudioClip, ParticleSystem, Gradient, AnimationCurve), immediate-mode GUI and the Android Java bridge. Nothing is drawn; state is kept.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -127,17 +128,59 @@ namespace UnityEngine
     }
 
     // The Android OS is not here: Java calls return default values (a Java object is a plain handle); a void call is logged.
+    // The sound services AudioPlayer runs through do their part: the activity's assets open a streaming-assets file (a missing
+    // one throws, as on Android), its descriptor gives offset and length, MediaPlayer the clip's duration in ms (from its MPEG
+    // frames), SoundPool.load a new sound id for an opened file, play a new stream id (logged) and stop ends that stream.
     public class AndroidJavaObject : IDisposable
     {
+        static readonly Dictionary<int, string> sounds = new Dictionary<int, string>();
+        static readonly HashSet<int> streams = new HashSet<int>();
+        static int lastId;
         readonly string className;
+        string file;    // the asset file a descriptor, or the clip a MediaPlayer, stands for
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        AndroidJavaObject(string className, string file) : this(className) { this.file = file; }
         static T Result<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
-        public void Call(string method, params object[] args) { Debug.Log("[Android] " + className + "." + method); }
-        public T Call<T>(string method, params object[] args) => Result<T>();
+        public void Call(string method, params object[] args)
+        {
+            if (className == "android.media.MediaPlayer" && method == "setDataSource") file = ((AndroidJavaObject)args[0]).file;
+            else if (className == "android.media.SoundPool" && method == "stop") streams.Remove((int)args[0]);
+            else if (!className.StartsWith("android.media.")) Debug.Log("[Android] " + className + "." + method);
+        }
+        public T Call<T>(string method, params object[] args) => (T)(Sound(method, args) ?? Result<T>());
+        object Sound(string method, object[] args)
+        {
+            switch (className + "." + method)
+            {
+                case "android.app.Activity.getAssets":
+                    return new AndroidJavaObject("android.content.res.AssetManager");
+                case "android.content.res.AssetManager.openFd":
+                    string path = Path.Combine(Application.streamingAssetsPath, (string)args[0]);
+                    if (!File.Exists(path)) throw new Exception("java.io.FileNotFoundException: " + args[0]);
+                    return new AndroidJavaObject("android.content.res.AssetFileDescriptor", path);
+                case "android.content.res.AssetFileDescriptor.getStartOffset":
+                    return 0L;
+                case "android.content.res.AssetFileDescriptor.getLength":
+                    return new FileInfo(file).Length;
+                case "android.content.res.AssetFileDescriptor.getFileDescriptor":
+                    return new AndroidJavaObject("java.io.FileDescriptor", file);
+                case "android.media.MediaPlayer.getDuration":
+                    using (var mp3 = new NLayer.MpegFile(file)) return (int)mp3.Duration.TotalMilliseconds;
+                case "android.media.SoundPool.load":
+                    sounds[++lastId] = ((AndroidJavaObject)args[0]).file;
+                    return lastId;
+                case "android.media.SoundPool.play":
+                    if (!sounds.ContainsKey((int)args[0])) return 0;
+                    Debug.Log("[SoundPool] play " + Path.GetFileName(sounds[(int)args[0]]));
+                    streams.Add(++lastId);
+                    return lastId;
+            }
+            return null;
+        }
         public void CallStatic(string method, params object[] args) { Debug.Log("[Android] " + className + "." + method); }
         public T CallStatic<T>(string method, params object[] args) => Result<T>();
         public T Get<T>(string field) => Result<T>();
-        public T GetStatic<T>(string field) => Result<T>();
+        public T GetStatic<T>(string field) => field == "currentActivity" ? (T)(object)new AndroidJavaObject("android.app.Activity") : Result<T>();
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
