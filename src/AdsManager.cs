@@ -213,7 +213,11 @@ public class AdsManager : MonoBehaviour
 
     public void RewardedVideoAdRewardedEvent()
     {
-        if (!rewardBeforeHide) { rewardPending = true; return; }
+        if (!rewardBeforeHide)
+        {
+            rewardPending = true;
+            return;
+        }
      
         adsTime = Time.time;
         switch (rewardType)
@@ -312,7 +316,12 @@ public class AdsManager : MonoBehaviour
     }
     public void RewardedVideoAdClosedEvent()
     {
-        if (rewardPending) { rewardPending = false; rewardBeforeHide = true; RewardedVideoAdRewardedEvent(); }
+        if (rewardPending)
+        {
+            rewardPending = false;
+            rewardBeforeHide = true;
+            RewardedVideoAdRewardedEvent();
+        }
 
         adn.cacheAdVideo();
     }

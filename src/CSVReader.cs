@@ -19,12 +19,29 @@ public class CSVReader
             char c = i < csvText.Length ? csvText[i] : '\n';
             if (quoted)
             {
-                if (c != '"') cell.Append(c);
-                else if (i + 1 < csvText.Length && csvText[i + 1] == '"') { cell.Append('"'); i++; }
-                else quoted = false;
+                if (c != '"')
+                {
+                    cell.Append(c);
+                }
+                else if (i + 1 < csvText.Length && csvText[i + 1] == '"')
+                {
+                    cell.Append('"');
+                    i++;
+                }
+                else
+                {
+                    quoted = false;
+                }
             }
-            else if (c == '"') quoted = true;
-            else if (c == ',') { row.Add(cell.ToString()); cell.Clear(); }
+            else if (c == '"')
+            {
+                quoted = true;
+            }
+            else if (c == ',')
+            {
+                row.Add(cell.ToString());
+                cell.Clear();
+            }
             else if (c == '\n')
             {
                 row.Add(cell.ToString());

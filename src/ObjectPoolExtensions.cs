@@ -98,9 +98,18 @@ public static class TransformExtensions
         Vector2 min, max;
         switch (preset)
         {
-            case AnchorPresets.VertStretchCenter: min = new Vector2(0.5f, 0); max = new Vector2(0.5f, 1); break;
-            case AnchorPresets.HorStretchMiddle: min = new Vector2(0, 0.5f); max = new Vector2(1, 0.5f); break;
-            default: min = new Vector2(0, 0); max = new Vector2(1, 1); break;
+            case AnchorPresets.VertStretchCenter:
+                min = new Vector2(0.5f, 0);
+                max = new Vector2(0.5f, 1);
+                break;
+            case AnchorPresets.HorStretchMiddle:
+                min = new Vector2(0, 0.5f);
+                max = new Vector2(1, 0.5f);
+                break;
+            default:
+                min = new Vector2(0, 0);
+                max = new Vector2(1, 1);
+                break;
         }
         trans.anchorMin = min;
         trans.anchorMax = max;

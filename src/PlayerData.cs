@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 using pelnotor;
 
@@ -101,8 +100,18 @@ public class PlayerData : MonoBehaviour
         if (!Enum.TryParse(PlayerPrefs.GetString(ConfigString.Language, ""), out language))
         {
             string sys = Application.systemLanguage.ToString();
-            sys = sys == "Chinese" ? "ChineseSimplified" : sys == "Russian" ? "Russia" : sys;
-            language = Enum.TryParse(sys, out Language l) ? l : Language.English;
+            if (sys == "Chinese")
+            {
+                sys = "ChineseSimplified";
+            }
+            else if (sys == "Russian")
+            {
+                sys = "Russia";
+            }
+            if (!Enum.TryParse(sys, out language))
+            {
+                language = Language.English;
+            }
         }
         if (isNewUser)
         {
@@ -177,8 +186,12 @@ public class PlayerData : MonoBehaviour
     {
         switch (key)
         {
-            case ConfigString.GoldKey: Gold = value; break;
-            case ConfigString.DiamonKey: Diamon = value; break;
+            case ConfigString.GoldKey:
+                Gold = value;
+                break;
+            case ConfigString.DiamonKey:
+                Diamon = value;
+                break;
             case ConfigString.LiveKey:
                 // Infinite lives: spending a life costs nothing until the 24 hours are over.
                 if (value < Live && DTimeToUTime(DateTime.Now) < Infinite24hLive) return;
@@ -190,11 +203,21 @@ public class PlayerData : MonoBehaviour
                 }
                 Live = value;
                 break;
-            case ConfigString.DailyGiftReceived: DailyGiftReceived = value; break;
-            case ConfigString.DailyGiftUnlocked: DailyGiftUnlocked = value; break;
-            case ConfigString.CurrBall: CurrBall = value; break;
-            case ConfigString.CurrRoad: CurrRoad = value; break;
-            case ConfigString.LastSongId: LastSongId = value; break;
+            case ConfigString.DailyGiftReceived:
+                DailyGiftReceived = value;
+                break;
+            case ConfigString.DailyGiftUnlocked:
+                DailyGiftUnlocked = value;
+                break;
+            case ConfigString.CurrBall:
+                CurrBall = value;
+                break;
+            case ConfigString.CurrRoad:
+                CurrRoad = value;
+                break;
+            case ConfigString.LastSongId:
+                LastSongId = value;
+                break;
         }
         PlayerPrefs.SetInt(key, value);
         PlayerPrefs.Save();
@@ -204,9 +227,20 @@ public class PlayerData : MonoBehaviour
         }
     }
 
-    public void SetCurrBall(int id) { SetIntValue(ConfigString.CurrBall, id); }
-    public void SetCurrRoad(int id) { SetIntValue(ConfigString.CurrRoad, id); }
-    public void SetLastSongId(int id) { SetIntValue(ConfigString.LastSongId, id); }
+    public void SetCurrBall(int id)
+    {
+        SetIntValue(ConfigString.CurrBall, id);
+    }
+
+    public void SetCurrRoad(int id)
+    {
+        SetIntValue(ConfigString.CurrRoad, id);
+    }
+
+    public void SetLastSongId(int id)
+    {
+        SetIntValue(ConfigString.LastSongId, id);
+    }
 
     public void SetCurrentFolderPath(string path)
     {
@@ -222,9 +256,23 @@ public class PlayerData : MonoBehaviour
         SetBool(ConfigString.AdsOn, on);
     }
 
-    public void SetVIP(bool on) { IsVIP = on; SetBool(ConfigString.VIP, on); }
-    public void SetSoundOn(bool on) { IsSoundOn = on; SetBool(ConfigString.SoundOn, on); }
-    public void SetMusicOn(bool on) { IsMusicOn = on; SetBool(ConfigString.MusicOn, on); }
+    public void SetVIP(bool on)
+    {
+        IsVIP = on;
+        SetBool(ConfigString.VIP, on);
+    }
+
+    public void SetSoundOn(bool on)
+    {
+        IsSoundOn = on;
+        SetBool(ConfigString.SoundOn, on);
+    }
+
+    public void SetMusicOn(bool on)
+    {
+        IsMusicOn = on;
+        SetBool(ConfigString.MusicOn, on);
+    }
 
     public void LoadSoundConfig()
     {
@@ -250,20 +298,53 @@ public class PlayerData : MonoBehaviour
         SetDouble(ConfigString.TimeResetFreeDiamon, TimeResetFreeDiamon);
     }
 
-    public void UnlockLevel(int id) { AddOnce(UnlockedLevel, ConfigString.UnlockedLevel, id); }
-    public void UnlockBall(int id) { AddOnce(UnlockedBall, ConfigString.UnlockedBall, id); }
-    public void UnlockRoad(int id) { AddOnce(UnlockedRoad, ConfigString.UnlockedRoad, id); }
-    public void UnlockAchievement(int id) { AddOnce(UnlockedAchievement, ConfigString.UnlockedAchievement, id); }
-    public void ReceiveAchievement(int id) { AddOnce(ReceivedAchievement, ConfigString.ReceivedAchievement, id); }
+    public void UnlockLevel(int id)
+    {
+        AddOnce(UnlockedLevel, ConfigString.UnlockedLevel, id);
+    }
+
+    public void UnlockBall(int id)
+    {
+        AddOnce(UnlockedBall, ConfigString.UnlockedBall, id);
+    }
+
+    public void UnlockRoad(int id)
+    {
+        AddOnce(UnlockedRoad, ConfigString.UnlockedRoad, id);
+    }
+
+    public void UnlockAchievement(int id)
+    {
+        AddOnce(UnlockedAchievement, ConfigString.UnlockedAchievement, id);
+    }
+
+    public void ReceiveAchievement(int id)
+    {
+        AddOnce(ReceivedAchievement, ConfigString.ReceivedAchievement, id);
+    }
 
     SongScore FindScore(int level)
     {
         return ListSongScore.Find(s => s.Level == level);
     }
 
-    public int GetSongBestScore(int level) { SongScore s = FindScore(level); return s == null ? -1 : s.Score; }
-    public int GetSongStar(int level) { SongScore s = FindScore(level); return s == null ? 0 : s.Star; }
-    public float GetSongPercent(int level) { SongScore s = FindScore(level); return s == null ? 0f : s.Percent; }
+    public int GetSongBestScore(int level)
+    {
+        SongScore s = FindScore(level);
+        return s == null ? -1 : s.Score;
+    }
+
+    public int GetSongStar(int level)
+    {
+        SongScore s = FindScore(level);
+        return s == null ? 0 : s.Star;
+    }
+
+    public float GetSongPercent(int level)
+    {
+        SongScore s = FindScore(level);
+        return s == null ? 0f : s.Percent;
+    }
 
     public void SetSongScore(int level, float percent, int star, int score)
     {
@@ -276,8 +357,12 @@ public class PlayerData : MonoBehaviour
         s.Percent = Mathf.Max(s.Percent, percent);
         s.Star = Math.Max(s.Star, star);
         s.Score = Math.Max(s.Score, score);
-        PlayerPrefs.SetString(ConfigString.SongScore, string.Join(";", ListSongScore.Select(x =>
-            x.Level + ":" + x.Star + ":" + x.Percent.ToString(CultureInfo.InvariantCulture) + ":" + x.Score)));
+        List<string> scores = new List<string>();
+        foreach (SongScore x in ListSongScore)
+        {
+            scores.Add(x.Level + ":" + x.Star + ":" + x.Percent.ToString(CultureInfo.InvariantCulture) + ":" + x.Score);
+        }
+        PlayerPrefs.SetString(ConfigString.SongScore, string.Join(";", scores));
         PlayerPrefs.Save();
     }
 
@@ -291,7 +376,12 @@ public class PlayerData : MonoBehaviour
 
     static List<int> GetList(string key, string def)
     {
-        return PlayerPrefs.GetString(key, def).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => int.Parse(s)).ToList();
+        List<int> list = new List<int>();
+        foreach (string s in PlayerPrefs.GetString(key, def).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            list.Add(int.Parse(s));
+        }
+        return list;
     }
 
     static void SetBool(string key, bool on)
