@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (no Unity counterpart as a class): scenes, frames, life cycle, coroutines, invokes,
-// destroys, trigger contacts, inspector-field filling and Instantiate. The player (player/) drives it; see .agent/ENGINE_API.md.
+// destroys, trigger contacts, inspector-field filling and Instantiate. The player (player/) drives it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
