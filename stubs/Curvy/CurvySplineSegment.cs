@@ -57,18 +57,14 @@ namespace FluffyUnderware.Curvy
     /// <summary>What a controller passes to its move events.</summary>
     public class CurvySplineMoveEventArgs : System.EventArgs
     {
-        public readonly MonoBehaviour Sender;
-        public readonly CurvySpline Spline;
         public readonly CurvySplineSegment ControlPoint;
 
-        public CurvySplineMoveEventArgs(MonoBehaviour sender, CurvySpline spline, CurvySplineSegment controlPoint)
+        public CurvySplineMoveEventArgs(CurvySplineSegment controlPoint)
         {
-            Sender = sender; Spline = spline; ControlPoint = controlPoint;
+            ControlPoint = controlPoint;
         }
     }
 
     [System.Serializable]
     public class CurvySplineMoveEvent : UnityEngine.Events.UnityEvent<CurvySplineMoveEventArgs> { }
-
-    public enum CurvyPositionMode { Relative, WorldUnits }
 }

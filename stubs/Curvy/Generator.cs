@@ -17,7 +17,6 @@ namespace FluffyUnderware.Curvy.Generator
         public bool AutoRefresh { get; set; }
         /// <summary>No mesh work to wait for: a generator is ready at once.</summary>
         public bool IsInitialized { get { return true; } }
-        public List<CGModule> Modules { get { return mModules; } }
 
         /// <summary>A new generator on a new GameObject.</summary>
         public static CurvyGenerator Create()
@@ -31,7 +30,6 @@ namespace FluffyUnderware.Curvy.Generator
             GameObject go = new GameObject(typeof(T).Name);
             go.transform.SetParent(transform);
             T module = go.AddComponent<T>();
-            module.Generator = this;
             mModules.Add(module);
             return module;
         }
@@ -49,21 +47,13 @@ namespace FluffyUnderware.Curvy.Generator
 
     public class CGModuleSlot
     {
-        public readonly string Name;
-        public readonly CGModule Module;
         public readonly List<CGModuleSlot> LinkedSlots = new List<CGModuleSlot>();
-        public CGModuleSlot(CGModule module, string name) { Module = module; Name = name; }
     }
 
-    public class CGModuleInputSlot : CGModuleSlot
-    {
-        public CGModuleInputSlot(CGModule module, string name) : base(module, name) { }
-    }
+    public class CGModuleInputSlot : CGModuleSlot { }
 
     public class CGModuleOutputSlot : CGModuleSlot
     {
-        public CGModuleOutputSlot(CGModule module, string name) : base(module, name) { }
-
         public void LinkTo(CGModuleInputSlot input)
         {
             if (!LinkedSlots.Contains(input)) LinkedSlots.Add(input);
@@ -77,20 +67,18 @@ namespace FluffyUnderware.Curvy.Generator
         readonly Dictionary<string, CGModuleInputSlot> mIn = new Dictionary<string, CGModuleInputSlot>();
         readonly Dictionary<string, CGModuleOutputSlot> mOut = new Dictionary<string, CGModuleOutputSlot>();
 
-        public CurvyGenerator Generator { get; internal set; }
         public Dictionary<string, CGModuleInputSlot> InputByName { get { return mIn; } }
         public Dictionary<string, CGModuleOutputSlot> OutputByName { get { return mOut; } }
 
         protected CGModule(string[] inputs, string[] outputs)
         {
-            foreach (string s in inputs) mIn[s] = new CGModuleInputSlot(this, s);
-            foreach (string s in outputs) mOut[s] = new CGModuleOutputSlot(this, s);
+            foreach (string s in inputs) mIn[s] = new CGModuleInputSlot();
+            foreach (string s in outputs) mOut[s] = new CGModuleOutputSlot();
         }
     }
 
     public class CGMaterialSettingsEx
     {
-        public Material Material;
         public CGKeepAspectMode KeepAspect = CGKeepAspectMode.Off;
     }
 }
@@ -111,15 +99,12 @@ namespace FluffyUnderware.Curvy.Generator.Modules
     public class InputSplineShape : CGModule
     {
         public InputSplineShape() : base(new string[0], new[] { "Shape" }) { }
-        public CurvyShape Shape { get; private set; }
 
         public T SetManagedShape<T>() where T : CurvyShape
         {
             GameObject go = new GameObject("Shape");
             go.transform.SetParent(transform);
-            T shape = go.AddComponent<T>();
-            Shape = shape;
-            return shape;
+            return go.AddComponent<T>();
         }
     }
 
@@ -140,7 +125,6 @@ namespace FluffyUnderware.Curvy.Generator.Modules
         public void SetMaterial(int index, Material mat)
         {
             while (mMaterials.Count <= index) mMaterials.Add(new CGMaterialSettingsEx());
-            mMaterials[index].Material = mat;
         }
     }
 

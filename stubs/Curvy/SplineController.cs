@@ -1,7 +1,7 @@
 // Stand-in for Curvy's FluffyUnderware.Curvy.Controllers.SplineController (stubs/Curvy): while playing it
 // moves its object along Spline by Speed (units/s) each FixedUpdate, turned along the curve, and raises
 // OnControlPointReached for every control point it passes and OnEndReached at the spline's end (where it stays).
-// Position is in PositionMode units; the game gives it distances, so WorldUnits is the default here.
+// Position is in world units (Curvy's WorldUnits mode), as the game gives it distances.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,7 +10,6 @@ namespace FluffyUnderware.Curvy.Controllers
 {
     public class SplineController : MonoBehaviour
     {
-        public CurvyPositionMode PositionMode = CurvyPositionMode.WorldUnits;
         public CurvySplineMoveEvent OnControlPointReached = new CurvySplineMoveEvent();
         public CurvySplineMoveEvent OnEndReached = new CurvySplineMoveEvent();
 
@@ -19,8 +18,7 @@ namespace FluffyUnderware.Curvy.Controllers
 
         public CurvySpline Spline { get; set; }
         public float Speed { get; set; }
-        public bool IsPlaying { get { return mPlaying; } }
-        /// <summary>Start position, in PositionMode units (kept for the scene; the game sets Position itself).</summary>
+        /// <summary>Start position, in world units (kept for the scene; the game sets Position itself).</summary>
         public float InitialPosition { get; set; }
 
         /// <summary>Distance from the spline's start in world units.</summary>
@@ -30,22 +28,17 @@ namespace FluffyUnderware.Curvy.Controllers
             set { mDistance = value; }
         }
 
-        /// <summary>World units, or the fraction of the spline's length in Relative mode.</summary>
+        /// <summary>In world units, as AbsolutePosition.</summary>
         public float Position
         {
-            get
-            {
-                if (PositionMode == CurvyPositionMode.WorldUnits) return mDistance;
-                float len = Spline != null ? Spline.Length : 0;
-                return len > 0 ? mDistance / len : 0;
-            }
-            set { mDistance = PositionMode == CurvyPositionMode.WorldUnits || Spline == null ? value : value * Spline.Length; }
+            get { return mDistance; }
+            set { mDistance = value; }
         }
 
         public void Play() { mPlaying = true; }
         public void Stop() { mPlaying = false; }
 
-        /// <summary>Continues on another spline at position (PositionMode units). The game always switches
+        /// <summary>Continues on another spline at position (world units). The game always switches
         /// at once (duration 0), so no blend is made: the object is put there.</summary>
         public void SwitchTo(CurvySpline destinationSpline, float position, float duration)
         {
@@ -83,10 +76,10 @@ namespace FluffyUnderware.Curvy.Controllers
             foreach (CurvySplineSegment cp in passed)
             {
                 if (!mPlaying || Spline != spline) return; // a handler stopped or switched the controller
-                OnControlPointReached.Invoke(new CurvySplineMoveEventArgs(this, spline, cp));
+                OnControlPointReached.Invoke(new CurvySplineMoveEventArgs(cp));
             }
             if (to >= len && from < len && mPlaying && Spline == spline)
-                OnEndReached.Invoke(new CurvySplineMoveEventArgs(this, spline, spline.ControlPoints[spline.ControlPointCount - 1]));
+                OnEndReached.Invoke(new CurvySplineMoveEventArgs(spline.ControlPoints[spline.ControlPointCount - 1]));
         }
     }
 }

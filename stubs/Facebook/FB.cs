@@ -21,14 +21,9 @@ namespace Facebook.Unity
     {
         string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        string RawResult { get; }
-        bool Cancelled { get; }
     }
 
-    public interface ILoginResult : IResult
-    {
-        AccessToken AccessToken { get; }
-    }
+    public interface ILoginResult : IResult { }
 
     public interface IGraphResult : IResult { }
 
@@ -37,8 +32,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
         public string RawResult { get; set; }
-        public bool Cancelled { get; set; }
-        public AccessToken AccessToken { get; set; }
 
         public static Result Ok(Dictionary<string, object> data)
         {
@@ -89,7 +82,6 @@ namespace Facebook.Unity
                 AccessToken.CurrentAccessToken = new AccessToken(token, id);
                 result = Result.Ok(new Dictionary<string, object> {
                     { "user_id", id }, { "access_token", token }, { "granted_permission", string.Join(",", perms) } });
-                result.AccessToken = AccessToken.CurrentAccessToken;
                 Debug.Log("[Facebook] logged in as " + id);
             }
             if (callback != null) callback(result);

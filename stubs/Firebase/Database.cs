@@ -124,8 +124,6 @@ namespace Firebase.Database
             }
             return Task.CompletedTask;
         }
-
-        public override string ToString() { return "/" + string.Join("/", mPath); }
     }
 
     /// <summary>A copy of the data at a location when it was read.</summary>
@@ -134,7 +132,6 @@ namespace Firebase.Database
         public string Key { get; private set; }
         /// <summary>Dictionary&lt;string, object&gt; for a node, the leaf's value, or null when nothing is there.</summary>
         public object Value { get; private set; }
-        public bool Exists { get { return Value != null; } }
 
         internal DataSnapshot(string key, object value) { Key = key; Value = value; }
 

@@ -6,7 +6,6 @@ namespace Firebase.Messaging
     public class TokenReceivedEventArgs : EventArgs
     {
         public string Token { get; private set; }
-        public TokenReceivedEventArgs(string token) { Token = token; }
     }
 
     public class MessageReceivedEventArgs : EventArgs { }

@@ -35,15 +35,6 @@ namespace Firebase.RemoteConfig
         public double DoubleValue { get { return double.Parse(StringValue, NumberStyles.Float, CultureInfo.InvariantCulture); } }
 
         public long LongValue { get { return long.Parse(StringValue, NumberStyles.Integer, CultureInfo.InvariantCulture); } }
-
-        public bool BooleanValue
-        {
-            get
-            {
-                string s = StringValue.Trim().ToLowerInvariant();
-                return s == "true" || s == "1" || s == "yes" || s == "y" || s == "on";
-            }
-        }
     }
 
     public static class FirebaseRemoteConfig

@@ -14,8 +14,6 @@ namespace JsonData
         /// <summary>A leaf's text (a string without quotes, a number or bool as written); "" for containers and null.</summary>
         public string Value { get; private set; }
         public int Count { get { return mFields != null ? mFields.Count : mItems != null ? mItems.Count : 0; } }
-        public JSONNode this[string key] { get { JSONNode n; return mFields != null && mFields.TryGetValue(key, out n) ? n : null; } }
-        public JSONNode this[int index] { get { return mItems[index]; } }
 
         JSONNode(JsonElement e)
         {

@@ -10,7 +10,6 @@ namespace Superpowered
 {
     public class AdvancedAudioPlayer
     {
-        public string Path { get; private set; }
         public bool Opened { get; private set; }
         public double DurationMs { get; private set; }
         double positionMs, clock, rate = 1;
@@ -18,7 +17,6 @@ namespace Superpowered
 
         public bool Open(string path)
         {
-            Path = path;
             playing = false;
             positionMs = 0;
             DurationMs = 0;

@@ -6,13 +6,7 @@ using UnityEngine;
 
 namespace UTNotifications
 {
-    public class ReceivedNotification
-    {
-        public readonly string title;
-        public readonly string text;
-        public readonly int id;
-        public ReceivedNotification(string title, string text, int id) { this.title = title; this.text = text; this.id = id; }
-    }
+    public class ReceivedNotification { }
 
     public static class TimeUtils
     {

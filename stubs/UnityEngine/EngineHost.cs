@@ -53,7 +53,6 @@ namespace UnityEngine
             foreach (var g in all.ToArray()) if (!g.destroyed && !g.asset && !g.keep && g.transform.parent == null) DestroyNow(g);
             Compact();
             loadedLevel = name;
-            Time.timeSinceLevelLoad = 0;
             if (!scenes.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it is not registered"); return; }
             building = true;
             try { build(); }
@@ -69,16 +68,15 @@ namespace UnityEngine
             MainThread.Drain();
             float dt = 1f / 60f;
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt; Time.deltaTime = dt * Time.timeScale;
-            Time.unscaledTime += dt; Time.realtimeSinceStartup += dt;
-            Time.time += Time.deltaTime; Time.timeSinceLevelLoad += Time.deltaTime;
+            Time.deltaTime = dt * Time.timeScale;
+            Time.realtimeSinceStartup += dt;
+            Time.time += Time.deltaTime;
             Input.BeginFrame();
             RunStarts();
             fixedAccum += Time.timeScale;
             while (fixedAccum >= 0.999f)
             {
                 fixedAccum -= 1;
-                Time.fixedTime += Time.fixedDeltaTime;
                 foreach (var b in Live()) if (b.started && b.onEnabled) Send(b, "FixedUpdate");
                 Physics();
             }
@@ -425,7 +423,7 @@ namespace UnityEngine
             var made = new List<(Component s, Component d)>();
             GameObject Copy(GameObject s, Transform p)
             {
-                var d = new GameObject(s.name, false) { tag = s.tag, layer = s.layer, isStatic = s.isStatic };
+                var d = new GameObject(s.name, false) { tag = s.tag, isStatic = s.isStatic };
                 d.activeSelf_ = s.activeSelf_;
                 if (s.transform is RectTransform) MakeRect(d);
                 d.transform.CopyFrom(s.transform);

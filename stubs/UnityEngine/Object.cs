@@ -42,7 +42,6 @@ namespace UnityEngine
         public override string name { get => go?.name; set { if (go != null) go.name = value; } }
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T[] GetComponents<T>() => go.GetComponents<T>();
     }
 
@@ -66,7 +65,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelf_ = true, keep, asset;
         public string tag = "Untagged";
-        public int layer;
         public bool isStatic;
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, EngineHost.assetDepth > 0) { }

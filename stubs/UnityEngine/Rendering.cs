@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering, physics and asset types (Material, Renderer family, TextMesh, Camera, Collider, Texture2D, Sprite,
-// AudioClip, ParticleSystem, Gradient, AnimationCurve), immediate-mode GUI and the Android Java bridge. Nothing is drawn; state is kept.
+// AudioClip, ParticleSystem, Gradient, AnimationCurve), immediate-mode GUI and the Android Java bridge. Nothing is drawn; the fields
+// the game sets keep their values.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +10,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string prop, Color c) => colors[prop] = c;
         public Color GetColor(string prop) => colors.TryGetValue(prop, out var c) ? c : Color.white;
     }
@@ -17,7 +17,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] mats;
-        public bool enabled = true;
         public Material[] materials { get => mats ??= new[] { new Material { name = name } }; set => mats = value; }
     }
     public class MeshRenderer : Renderer { }
@@ -66,11 +65,10 @@ namespace UnityEngine
     }
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot) => new Sprite { texture = tex, rect = rect, name = tex?.name ?? "" };
+        public static Sprite Create(Texture2D tex, Rect rect, Vector2 pivot) => new Sprite { rect = rect, name = tex?.name ?? "" };
     }
-    public class AudioClip : Object { public float length => 0; }
+    public class AudioClip : Object { }
 
     public class ParticleSystem : Component
     {
@@ -79,33 +77,29 @@ namespace UnityEngine
         public class ColorOverLifetimeModule { public MinMaxGradient color; }
         public struct MinMaxGradient
         {
-            public Gradient gradient;
-            public static implicit operator MinMaxGradient(Gradient g) => new MinMaxGradient { gradient = g };
+            public static implicit operator MinMaxGradient(Gradient g) => new MinMaxGradient();
         }
     }
 
-    public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color c, float t) { color = c; time = t; } }
-    public struct GradientAlphaKey { public float alpha, time; public GradientAlphaKey(float a, float t) { alpha = a; time = t; } }
+    public struct GradientColorKey { public GradientColorKey(Color c, float t) { } }
+    public struct GradientAlphaKey { public GradientAlphaKey(float a, float t) { } }
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-        public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-        public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
+        public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { }
     }
 
-    public struct Keyframe { public float time, value; public Keyframe(float t, float v) { time = t; value = v; } }
+    public struct Keyframe { public Keyframe(float t, float v) { } }
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public AnimationCurve(params Keyframe[] keys) { }
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
     }
 
     // Immediate-mode GUI: OnGUI is never called here, so these only keep the shapes the callers use.
     public class GUIStyleState { public Color textColor = Color.white; }
     public class GUIStyle { public TextAnchor alignment; public int fontSize; public GUIStyleState normal = new GUIStyleState(); }
-    public class GUIContent { public string text, tooltip; public GUIContent(string text, string tooltip = "") { this.text = text; this.tooltip = tooltip; } }
-    public sealed class GUILayoutOption { internal readonly string kind; internal readonly object value; internal GUILayoutOption(string k, object v) { kind = k; value = v; } }
+    public class GUIContent { public GUIContent(string text, string tooltip = "") { } }
+    public sealed class GUILayoutOption { internal GUILayoutOption() { } }
     public static class GUI
     {
         public delegate void WindowFunction(int id);
@@ -123,8 +117,8 @@ namespace UnityEngine
         public static void EndHorizontal() { }
         public static bool Button(GUIContent c, params GUILayoutOption[] o) => false;
         public static bool Toggle(bool value, GUIContent c, params GUILayoutOption[] o) => value;
-        public static GUILayoutOption ExpandWidth(bool e) => new GUILayoutOption("ExpandWidth", e);
-        public static GUILayoutOption Width(float w) => new GUILayoutOption("Width", w);
+        public static GUILayoutOption ExpandWidth(bool e) => new GUILayoutOption();
+        public static GUILayoutOption Width(float w) => new GUILayoutOption();
     }
 
     // The Android OS is not here: Java calls return default values (a Java object is a plain handle); a void call is logged.

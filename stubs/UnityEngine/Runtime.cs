@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
 
@@ -22,7 +21,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time, deltaTime = 1f / 60f, unscaledTime, unscaledDeltaTime = 1f / 60f, realtimeSinceStartup, timeSinceLevelLoad, fixedTime;
+        public static float time, deltaTime = 1f / 60f, realtimeSinceStartup;
         public static float fixedDeltaTime = 1f / 60f;
         public static float timeScale = 1;
         public static int frameCount;
@@ -53,13 +52,12 @@ namespace UnityEngine
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
         static LogCallback registered;
         static bool inCallback;
-        public static event LogCallback logMessageReceived;
         [Obsolete] public static void RegisterLogCallback(LogCallback handler) => registered = handler;
         internal static void Raise(string msg, string stack, LogType type)
         {
             if (inCallback) return;
             inCallback = true;
-            try { registered?.Invoke(msg, stack, type); logMessageReceived?.Invoke(msg, stack, type); }
+            try { registered?.Invoke(msg, stack, type); }
             finally { inCallback = false; }
         }
         public static bool isPlaying => true;
@@ -135,8 +133,6 @@ namespace UnityEngine
     {
         internal byte[] data = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
-        public byte[] bytes => data;
         public string text => WWW.Decode(data);
     }
 
@@ -144,7 +140,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type)
         {
             if (cache.TryGetValue((path, type), out var o) && o) return o;
@@ -193,7 +188,6 @@ namespace UnityEngine
                 }
         }
         public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), opts);
-        public static string ToJson(object obj, bool pretty) => ToJson(obj);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {

@@ -56,7 +56,6 @@ namespace UnityEngine.UI
         public CanvasRenderer canvasRenderer => gameObject.GetComponent<CanvasRenderer>();
         // No tweening here: the target alpha is applied at once.
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
-        public virtual void SetNativeSize() { }
     }
     public abstract class MaskableGraphic : Graphic { }
 
@@ -72,7 +71,7 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1;
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }

@@ -6,27 +6,20 @@ using System.Diagnostics;
 
 namespace FluffyUnderware.DevTools
 {
-    // Inspector hints only; the editor is not here, so they carry their values and do nothing.
+    // Inspector hints only; the editor is not here, so they do nothing.
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class PositiveAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class MinAttribute : Attribute
     {
-        public readonly float MinValue;
-        public MinAttribute(float minValue) { MinValue = minValue; }
+        public MinAttribute(float minValue) { }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class SectionAttribute : Attribute
     {
-        public readonly string Label;
-        public readonly bool Expanded, Sorted;
-        public readonly int Order;
-        public SectionAttribute(string label, bool expanded = true, bool sorted = false, int order = 0)
-        {
-            Label = label; Expanded = expanded; Sorted = sorted; Order = order;
-        }
+        public SectionAttribute(string label, bool expanded = true, bool sorted = false, int order = 0) { }
     }
 
     /// <summary>Times a Start..Stop span (the game only starts and stops it; nothing reads it).</summary>
