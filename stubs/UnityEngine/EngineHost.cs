@@ -379,11 +379,6 @@ namespace UnityEngine
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
                 if (depth >= MaxDepth || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;
-                if (!prefab && typeof(Component).IsAssignableFrom(ft) && !IsEngine(ft))
-                {
-                    var existing = all.Where(g => !g.destroyed && !g.transform.root.go.asset).SelectMany(g => g.components).FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed);
-                    if (existing != null) return existing;
-                }
                 GameObject g;
                 if (prefab) { assetDepth++; try { g = new GameObject(name); } finally { assetDepth--; } }
                 else g = NewChild(owner.transform, name).go;
