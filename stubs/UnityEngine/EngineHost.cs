@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (no Unity counterpart as a class): scenes, frames, life cycle, coroutines, invokes,
-// destroys, trigger contacts, inspector-field filling and Instantiate. The player (player/) drives it; see .agent/ENGINE_API.md.
+// destroys, trigger contacts, inspector-field filling and Instantiate. The player (player/) drives it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,7 +53,6 @@ namespace UnityEngine
             foreach (var g in all.ToArray()) if (!g.destroyed && !g.asset && !g.keep && g.transform.parent == null) DestroyNow(g);
             Compact();
             loadedLevel = name;
-            Time.timeSinceLevelLoad = 0;
             if (!scenes.TryGetValue(name, out var build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it is not registered"); return; }
             building = true;
             try { build(); }
@@ -69,16 +68,15 @@ namespace UnityEngine
             MainThread.Drain();
             float dt = 1f / 60f;
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt; Time.deltaTime = dt * Time.timeScale;
-            Time.unscaledTime += dt; Time.realtimeSinceStartup += dt;
-            Time.time += Time.deltaTime; Time.timeSinceLevelLoad += Time.deltaTime;
+            Time.deltaTime = dt * Time.timeScale;
+            Time.realtimeSinceStartup += dt;
+            Time.time += Time.deltaTime;
             Input.BeginFrame();
             RunStarts();
             fixedAccum += Time.timeScale;
             while (fixedAccum >= 0.999f)
             {
                 fixedAccum -= 1;
-                Time.fixedTime += Time.fixedDeltaTime;
                 foreach (var b in Live()) if (b.started && b.onEnabled) Send(b, "FixedUpdate");
                 Physics();
             }
@@ -381,11 +379,6 @@ namespace UnityEngine
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
                 if (depth >= MaxDepth || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) return null;
-                if (!prefab && typeof(Component).IsAssignableFrom(ft) && !IsEngine(ft))
-                {
-                    var existing = all.Where(g => !g.destroyed && !g.transform.root.go.asset).SelectMany(g => g.components).FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed);
-                    if (existing != null) return existing;
-                }
                 GameObject g;
                 if (prefab) { assetDepth++; try { g = new GameObject(name); } finally { assetDepth--; } }
                 else g = NewChild(owner.transform, name).go;
@@ -425,7 +418,7 @@ namespace UnityEngine
             var made = new List<(Component s, Component d)>();
             GameObject Copy(GameObject s, Transform p)
             {
-                var d = new GameObject(s.name, false) { tag = s.tag, layer = s.layer, isStatic = s.isStatic };
+                var d = new GameObject(s.name, false) { tag = s.tag, isStatic = s.isStatic };
                 d.activeSelf_ = s.activeSelf_;
                 if (s.transform is RectTransform) MakeRect(d);
                 d.transform.CopyFrom(s.transform);
