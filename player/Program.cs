@@ -1,5 +1,5 @@
 // The Unity player's part: sets up the data folder, registers and loads the scenes, then runs frames for one typed command a line
-// (wait, click, call, tap, drag, back, show, quit). At the end of input it saves and quits. See design.md "The player".
+// (wait, click, call, tap, drag, back, show, quit). At the end of input it saves and quits.
 using System;
 using System.Collections;
 using System.Globalization;

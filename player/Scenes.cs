@@ -1,6 +1,6 @@
 // The content of the game's three Unity scenes (0.Init, 1.Home, 2.Game), which are not shipped: each builder
 // makes the scene's root objects with the game's components and sets only what the engine's defaults for
-// still-null inspector fields can't give (design.md "The player"): shared references, array and list
+// still-null inspector fields can't give: shared references, array and list
 // contents, numbers, enum choices, prefabs with the children, colliders and tags the code relies on, and the
 // buttons whose public handlers only the scene wires.
 using System;

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
-/// <summary>Runs the player as a process with a command script on a data folder, as design.md "Tests" lays out.</summary>
+/// <summary>Runs the player as a process with a command script on a data folder.</summary>
 public class PlayerRun
 {
     public string DataDir;
