@@ -8,6 +8,7 @@ public class SoundManager : MonoBehaviour
 {
     public static SoundManager instance;
     private int channel;
+    private AudioPlayer audioPlayer;
 
     void Awake()
     {
@@ -22,6 +23,10 @@ public class SoundManager : MonoBehaviour
     {
         AudioPlayer.Load(key.ToString());
         AudioPlayer.Play(channel, key.ToString());
-        channel = (channel + 1) % FindObjectOfType<AudioPlayer>().numChannels;
+        if (audioPlayer == null)
+        {
+            audioPlayer = FindObjectOfType<AudioPlayer>();
+        }
+        channel = (channel + 1) % audioPlayer.numChannels;
     }
 }
