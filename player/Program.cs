@@ -18,11 +18,7 @@ static class Program
     {
         string data = "save";
         for (int i = 0; i < args.Length - 1; i++) if (args[i] == "--data") data = args[i + 1];
-        // The loop runs as a task on the engine's main-thread scheduler, so the game's ContinueWith calls come back to it.
-        var loop = System.Threading.Tasks.Task.Factory.StartNew(() => Loop(data), System.Threading.CancellationToken.None,
-            System.Threading.Tasks.TaskCreationOptions.None, EngineHost.MainThread);
-        EngineHost.MainThread.Drain();
-        loop.GetAwaiter().GetResult();
+        Loop(data);
         return 0;
     }
 

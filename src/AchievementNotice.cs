@@ -64,6 +64,7 @@ public class AchievementNotice : MonoBehaviour
 
     private void BtnClaim_Click()
     {
+        btnClaim.interactable = false;
         if (itemInfor != null)
         {
             SoundManager.instance.Play(SoundKey.BUY);

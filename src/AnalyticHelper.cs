@@ -71,7 +71,7 @@ public class AnalyticHelper : MonoBehaviour
             current_location = location;
         }
 
-        if (current_popup != LOCATION_NAME.None)
+        if (location != LOCATION_NAME.None)
         {
             Screen(location);
         }

@@ -57,8 +57,9 @@ public class AudioPlayer : MonoBehaviour
         androidMediaPlayer = new AndroidJavaObject("android.media.MediaPlayer");
     }
 
-    void Destroy()
+    void OnDestroy()
     {
+        if (instance != this) return;
         if (androidMediaPlayer != null)
         {
             androidMediaPlayer.Call("release");
@@ -83,7 +84,7 @@ public class AudioPlayer : MonoBehaviour
     /// </summary>
     void Update()
     {
-        if (!instance.sound || paused) return;
+        if (instance != this || !instance.sound || paused) return;
 
         float delta = Time.deltaTime;
         if (delta == 0) return;
@@ -136,6 +137,7 @@ public class AudioPlayer : MonoBehaviour
 
                             int priority = 1;
                             int soundId = androidSoundPool.Call<int>("load", descriptor, priority);
+                            descriptor.Call("close");
                             // An id of 0 means the load failed, and the name is then never
                             // recorded, so Play skips it.
                             if (soundId != 0)

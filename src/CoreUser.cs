@@ -5,6 +5,7 @@ using Firebase.Auth;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Firebase.Database;
+using Firebase.Extensions;
 using System.Collections;
 
 /// <summary>
@@ -82,7 +83,7 @@ public class CoreUser : MonoBehaviour {
                 Firebase.Auth.FacebookAuthProvider.GetCredential(accessToken);
         // Only failure is handled here; a successful sign-in reaches AuthStateChanged through the
         // auth StateChanged handler in FirebaseSDK.
-        FirebaseSDK.instance.auth.SignInWithCredentialAsync(credential).ContinueWith(task => {
+        FirebaseSDK.instance.auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task => {
             if (task.IsCanceled || task.IsFaulted) {
                 UISupport.Instance.HideOverlay();
                 return;
@@ -103,7 +104,7 @@ public class CoreUser : MonoBehaviour {
             user = new UserEntry(FirebaseSDK.instance.auth.CurrentUser, AccessToken.CurrentAccessToken.UserId);
             if (first) {
                 PlayerPrefs.SetInt("bonus_fb_login", 1);
-                FirebaseSDK.instance.db.Child("Users").Child(user.auId).GetValueAsync().ContinueWith(task => {
+                FirebaseSDK.instance.db.Child("Users").Child(user.auId).GetValueAsync().ContinueWithOnMainThread(task => {
                     if (task.IsFaulted) {
                         user = null;
                         UISupport.Instance.ShowNoticeMessage("Can't load the user. Please restart the game!");
@@ -121,7 +122,7 @@ public class CoreUser : MonoBehaviour {
                             // No stored profile exists, so the local profile, scores and creation
                             // date are written to create one.
                             StartCoroutine(UpdateMyScores());
-                            user.createdDate = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+                            user.createdDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                             user.Backup();
                         }
                         FB.API("/me/friends", HttpMethod.GET, HandleLoadFriends);
@@ -163,7 +164,7 @@ public class CoreUser : MonoBehaviour {
                 int counter = 0;
                 foreach (object entry in friends) {
                     Dictionary<string, object> dict = (Dictionary<string, object>)entry;
-                    FirebaseSDK.instance.db.Child("Links").Child(dict["id"].ToString()).GetValueAsync().ContinueWith(task => {
+                    FirebaseSDK.instance.db.Child("Links").Child(dict["id"].ToString()).GetValueAsync().ContinueWithOnMainThread(task => {
                         // Every reply is counted, whether it failed or was empty, so the profile
                         // load still starts after the last friend answers.
                         counter++;
@@ -184,6 +185,8 @@ public class CoreUser : MonoBehaviour {
                     });
                 }
             }
+        } else {
+            CompletedLoadFriend();
         }
     }
 
@@ -195,7 +198,7 @@ public class CoreUser : MonoBehaviour {
             int idx = 0;
             if (friendList.Count > 0) {
                 foreach (UserEntry friend in friendList) {
-                    FirebaseSDK.instance.db.Child("Users").Child(friend.auId).GetValueAsync().ContinueWith(task => {
+                    FirebaseSDK.instance.db.Child("Users").Child(friend.auId).GetValueAsync().ContinueWithOnMainThread(task => {
                         // CompletedLoadFriend fires once every profile read has replied, whether
                         // or not it succeeded.
                         idx++;
@@ -228,7 +231,12 @@ public class CoreUser : MonoBehaviour {
     public void ReportScore(int score, string songID) {
 
         if (user != null) {
-            int total = 0;
+            int total = score;
+            foreach (KeyValuePair<string, int> pair in user.scores) {
+                if (pair.Key != "Total" && pair.Key != songID) {
+                    total += pair.Value;
+                }
+            }
             user.SaveScores(songID, score, total);
         }
     }
@@ -418,7 +426,7 @@ public class UserEntry {
     public void Backup() {
         Dictionary<string, object> newValues = new Dictionary<string, object>();
         newValues[profileKey + "/gameData"] = GetGameData();
-        newValues[profileKey + "/lastDate"] = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+        newValues[profileKey + "/lastDate"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         newValues[profileKey + "/version"] = Application.version;
         if (createdDate != null) {
             newValues[profileKey + "/createdDate"] = createdDate;

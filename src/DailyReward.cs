@@ -143,6 +143,7 @@ public class DailyReward : SettingUI
 
     private void BtnReward_Click()
     {
+        this.isDoubleReward = false;
         this.Claim();
     }
 

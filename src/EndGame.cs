@@ -156,6 +156,7 @@ public class EndGame : SettingUI
         PlayerData.Instance.SetSongScore(GSetting.ListSong[GSetting.SelectedId].Level, bestProgress, bestStar, bestScore);
 
         // Get New Song
+        newSong = null;
         for (int i = 0; i < GSetting.ListSong.Count; i++)
         {
             if (PlayerData.Instance.UnlockedLevel.Contains(GSetting.ListSong[i].Level) == false && isCanPay(GSetting.ListSong[i]))
@@ -171,6 +172,7 @@ public class EndGame : SettingUI
             lbDescription.text = "You can unlock new song!";
 
             objNewSong.SetActive(true);
+            btnNewSongPlay.gameObject.SetActive(false);
             btnNewSongUnlock.gameObject.SetActive(true);
 
             string songname = newSong.Name;
@@ -374,7 +376,7 @@ public class EndGame : SettingUI
     {
         SoundManager.instance.Play(SoundKey.CLICK);
 
-        if (GSetting.IsTryPlay)
+        if (GSetting.IsTryPlay && PlayerData.Instance.Live > 0)
         {
             GSetting.TryPlayCount -= 1;
         }

@@ -59,7 +59,7 @@ public class FileDownloader : MonoBehaviour
                 if (GSetting.ListSongOnline[i].Level == GSetting.ListSong[index].Level)
                 {
                     isHave = true;
-                    if (GSetting.ListSongOnline[i].Version != GSetting.ListSong[GSetting.SelectedId].Version)
+                    if (GSetting.ListSongOnline[i].Version != GSetting.ListSong[index].Version)
                     {
                         this.DownloadData(index);
                     }
@@ -151,7 +151,7 @@ public class FileDownloader : MonoBehaviour
         {
             if(GSetting.ListSongOnline[i].Level == GSetting.ListSong[index].Level)
             {
-                GSetting.ListSong[GSetting.SelectedId].Version = GSetting.ListSongOnline[i].Version;
+                GSetting.ListSong[index].Version = GSetting.ListSongOnline[i].Version;
                 SongItemData.Instance.SaveData();
             }
         }

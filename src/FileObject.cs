@@ -78,7 +78,7 @@ public class FileObject : MonoBehaviour
                 if (!string.IsNullOrEmpty(PlayerData.Instance.CurrentFolderPath))
                 {
                     Uri fileUri = new Uri(PlayerData.Instance.CurrentFolderPath);
-                    string directoryRef = fileUri.AbsolutePath;
+                    string directoryRef = fileUri.LocalPath;
 
                     //a file felhívásoknál a directory path-jából ki kell szedni a file:// előtagot 
                     if (directoryRef.Contains("file://") == false)

@@ -111,7 +111,7 @@ public class FileSelector : SettingUI
         else
         {
             Uri uri = new Uri(PlayerData.Instance.CurrentFolderPath);
-            string currentFolder = uri.AbsolutePath;
+            string currentFolder = uri.LocalPath;
             if (!currentFolder.Contains("file://"))
             {
                 currentFolder = currentFolder.Replace("file://", string.Empty);

@@ -1,6 +1,7 @@
 using System;
 using Firebase.Auth;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Messaging;
 using Firebase.RemoteConfig;
 using UnityEngine;
@@ -34,7 +35,7 @@ public class FirebaseSDK : MonoBehaviour {
         // repair them first, and remote config is told to stop waiting if that fails.
         Firebase.DependencyStatus dependencyStatus = Firebase.FirebaseApp.CheckDependencies();
         if (dependencyStatus != Firebase.DependencyStatus.Available) {
-            Firebase.FirebaseApp.FixDependenciesAsync().ContinueWith(task => {
+            Firebase.FirebaseApp.FixDependenciesAsync().ContinueWithOnMainThread(task => {
                 dependencyStatus = Firebase.FirebaseApp.CheckDependencies();
                 if (dependencyStatus == Firebase.DependencyStatus.Available) {
                     InitializeFirebase();

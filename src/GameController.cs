@@ -88,7 +88,7 @@ public class GameController : MonoBehaviour
         SongController.Instance.OnLoadResourceDone(GSetting.ListSong[GSetting.SelectedId].Path.Replace(".mp3", string.Empty));
         btnGo.onClick.AddListener(BtnGo_Click);
     }
-    void FixedUpdate() {
+    void Update() {
         if (isPlaying)
         {
             if (Input.GetMouseButtonDown(0))
@@ -540,7 +540,7 @@ public class GameController : MonoBehaviour
             comboMax = combo;
 
         BallController.Instance.ShowScore(combo);
-        ShowScoreStatus(UnityEngine.Random.RandomRange(1, 12));
+        ShowScoreStatus(UnityEngine.Random.RandomRange(1, 13));
         this.totalScore += combo;
         scoreLb.text = this.totalScore.ToString();
     }

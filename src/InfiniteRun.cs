@@ -210,7 +210,7 @@ public partial class InfiniteRun : MonoBehaviour
 
         for (int i = 0; i < dataNoteEasy.Count; i++)
         {
-            if (dataNoteEasy[i].stringIndex == 4 && !Mathf.Approximately(dataNoteEasy[i].timeAppear, dataNoteEasy[i - 1].timeAppear))
+            if (dataNoteEasy[i].stringIndex == 4 && (i == 0 || !Mathf.Approximately(dataNoteEasy[i].timeAppear, dataNoteEasy[i - 1].timeAppear)))
             {
                 if (ListSplineSettings.Count == 0)
                 {
@@ -1059,7 +1059,7 @@ public partial class InfiniteRun : MonoBehaviour
 
                 for (int j = 0; j < GSetting.ColorCount - 2; j++)
                 {
-                    index = (int)(Random.RandomRange(0f, tempColor.Count * 100f - 1f) / 100f);
+                    index = (int)(Random.RandomRange(0f, listCurrColor.Count * 100f - 1f) / 100f);
                     curColor.Add(listCurrColor[index]);
                     listCurrColor.Remove(listCurrColor[index]);
                 }

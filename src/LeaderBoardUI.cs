@@ -93,7 +93,8 @@ public class LeaderBoardUI : MonoBehaviour
                 profileImage.transform.gameObject.SetActive(true);
                 // Pivot (0,0) anchors the sprite at its bottom-left corner. Its size is the full
                 // downloaded texture.
-                profileImage.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                Texture2D texture = www.texture;
+                profileImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
                 // Expects the image's parent and grandparent to each carry an Image component.
                 profileImage.transform.parent.GetComponent<Image>().enabled = true;
                 profileImage.transform.parent.parent.GetComponent<Image>().color = Color.white;
@@ -156,7 +157,7 @@ public class LeaderBoardUI : MonoBehaviour
 
         Color[] sourcePixels = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
 
-        Texture2D result = new Texture2D(width, height);
+        Texture2D result = new Texture2D(height, width);
 
         for (int i = 0; i < width * height; i++)
         {
@@ -164,7 +165,7 @@ public class LeaderBoardUI : MonoBehaviour
             int y = Mathf.FloorToInt((float)i / height);
             int x = Mathf.FloorToInt(i - (y * height));
 
-            if ((radius * radius >= (x - deltaY) * (x - deltaY) + (y - deltaX) * (y - deltaX)))
+            if ((radius * radius >= (x - deltaX) * (x - deltaX) + (y - deltaY) * (y - deltaY)))
             {
                 result.SetPixel(x, y, sourcePixels[i]);
             }

@@ -35,7 +35,7 @@ public class PopupUI : MonoBehaviour
 
     public void ShowPopup()
     {
-        blackBackground = transform.parent.Find("Background").gameObject;
+        blackBackground = transform.parent.Find("Background")?.gameObject;
         if(blackBackground)
         {
             blackBackground.SetActive(true);
@@ -78,6 +78,8 @@ public class PopupUI : MonoBehaviour
         }
         else
         {
+            window.gameObject.SetActive(true);
+            background.color = new Color(background.color.r, background.color.g, background.color.b, 1f);
             background.CrossFadeAlpha(1.0f, moveTime, false);
             yield return new WaitForSeconds(moveTime);
         }

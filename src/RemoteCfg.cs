@@ -1,4 +1,5 @@
 using Facebook.MiniJSON;
+using Firebase.Extensions;
 using Firebase.RemoteConfig;
 using System;
 using System.Collections.Generic;
@@ -107,7 +108,7 @@ public class RemoteCfg : MonoBehaviour
         // A zero cache expiration asks for fresh values on every call, subject to service
         // throttling.
         Task fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-        return fetchTask.ContinueWith(FetchComplete);
+        return fetchTask.ContinueWithOnMainThread(FetchComplete);
     }
 
     void FetchComplete(Task fetchTask)

@@ -8,7 +8,7 @@ public class RotateObject : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (axisType == AxisType.Normal)
+        if (axisType == AxisType.Normal || axisType == AxisType.Z)
         {
             if (rotateType == RotateType.RIGHT)
             {
@@ -19,7 +19,7 @@ public class RotateObject : MonoBehaviour
                 transform.Rotate(Vector3.forward * Time.fixedDeltaTime * rotateSpeed);
             }
         }
-        else if(axisType == AxisType.Y)
+        else if(axisType == AxisType.X)
         {
             if (rotateType == RotateType.RIGHT)
             {
@@ -30,7 +30,7 @@ public class RotateObject : MonoBehaviour
                 transform.Rotate(Vector3.left * Time.fixedDeltaTime * rotateSpeed);
             }
         }
-        else if (axisType == AxisType.Z)
+        else if (axisType == AxisType.Y)
         {
             if (rotateType == RotateType.RIGHT)
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
 using System.Collections;
+using System.Globalization;
 
 public class ShopData : MonoBehaviour
 {
@@ -90,9 +91,9 @@ public class ShopData : MonoBehaviour
             string currLine = GSetting.ListShopItem[i].Id + ","
                             + GSetting.ListShopItem[i].Name + ","
                             + GSetting.ListShopItem[i].EarnType.ToString() + ","
-                            + GSetting.ListShopItem[i].Earn + ","
+                            + GSetting.ListShopItem[i].Earn.ToString(CultureInfo.InvariantCulture) + ","
                             + GSetting.ListShopItem[i].PriceType.ToString() + ","
-                            + GSetting.ListShopItem[i].Price + ","
+                            + GSetting.ListShopItem[i].Price.ToString(CultureInfo.InvariantCulture) + ","
                             + GSetting.ListShopItem[i].ShopType.ToString();
 
             first = first + currLine + "\n";

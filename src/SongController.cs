@@ -47,7 +47,7 @@ public class SongController : MonoBehaviour
             {
                 ReadBinFile(binFile);
             }
-            else
+            else if (isLoadBinDone)
             {
                 OnLoadFileDone();
             }
@@ -120,9 +120,9 @@ public class SongController : MonoBehaviour
 
                     isLoadBinDone = true;
                     OnLoadFileDone();
-                }, (resError) => { Debug.LogWarning("Error:" + resError); });
-            }, (resError) => { Debug.LogWarning("Error:" + resError); });
-        }, (resError) => { Debug.LogWarning("Error:" + resError); });
+                }, (resError) => { Debug.LogWarning("Error:" + resError); UISupport.Instance.ShowNoticeMessage(NoticeMessageId.FAILED_LOAD_FILE); });
+            }, (resError) => { Debug.LogWarning("Error:" + resError); UISupport.Instance.ShowNoticeMessage(NoticeMessageId.FAILED_LOAD_FILE); });
+        }, (resError) => { Debug.LogWarning("Error:" + resError); UISupport.Instance.ShowNoticeMessage(NoticeMessageId.FAILED_LOAD_FILE); });
     }
 
     private IEnumerator LoadFileForAndroid(string url, System.Action<byte[]> callback)

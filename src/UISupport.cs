@@ -144,7 +144,7 @@ public class UISupport : MonoBehaviour
 			
             if (GameController.Instance != null)
             {
-                if(ContinuePlay.instance == null && !EndGame.Instance.window.gameObject.activeSelf && GameController.Instance.isPlaying)
+                if(ContinuePlay.instance == null && !EndGame.Instance.window.gameObject.activeSelf && (GameController.Instance.isPlaying || isPausePopupShow))
                 {
                     if(!isPausePopupShow)
                     {
@@ -276,7 +276,7 @@ public class UISupport : MonoBehaviour
 				i += Time.deltaTime * rate;
 
 				float fade = Mathf.Lerp(0, 1, i);
-				bgColor.a += fade;
+				bgColor.a = fade;
 
 				if(currBackground == TutorialBackground){
 					SetTutorialAlpha(bgColor.a);
@@ -329,7 +329,7 @@ public class UISupport : MonoBehaviour
 				i += Time.deltaTime * rate;
 
 				float fade = Mathf.Lerp(0, 1, i);
-				bgColor.a -= fade;
+				bgColor.a = 1 - fade;
 
 				if(currBackground == TutorialBackground){
 					SetTutorialAlpha(bgColor.a);
@@ -569,7 +569,7 @@ public class UISupport : MonoBehaviour
 			AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject> ("parse", "file://" + destination);
 			intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_STREAM"), uriObject);
 			intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), "Can you beat my score?");
-			intentObject.Call<AndroidJavaObject> ("setType", "image/jpeg");
+			intentObject.Call<AndroidJavaObject> ("setType", "image/png");
 			AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject> ("currentActivity");
 			AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject> ("createChooser", intentObject, "Share your new score");
@@ -729,7 +729,7 @@ public class UISupport : MonoBehaviour
 			while (i < 1.0f) {
 				i += Time.deltaTime * rate;
 				float z = UnityEngine.Random.value * shakeRange - shakeRange/2;
-				transform.eulerAngles = new Vector3(originalRotation.x, originalRotation.y, originalRotation.z + z);
+				transform.eulerAngles = new Vector3(originalRotation.eulerAngles.x, originalRotation.eulerAngles.y, originalRotation.eulerAngles.z + z);
 				yield return null;
 			}
 		}
@@ -821,6 +821,7 @@ public class UISupport : MonoBehaviour
 				}
 			}
 		}
+		www.Dispose();
 	}
 
 	public void PrepareShowFileSelector(float waitTime = 0){

@@ -65,13 +65,13 @@ public class Ultilities : MonoBehaviour
         float centerY = (sourceTex.height / 2) - 1;
         float centerX = (sourceTex.width / 2) - 1;
         Color[] pixels = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
-        Texture2D filteredTexture = new Texture2D(h, w);
+        Texture2D filteredTexture = new Texture2D(w, h);
         for (int i = 0; i < h * w; i++)
         {
             int col = Mathf.FloorToInt(i / w);
             int row = Mathf.FloorToInt((i) - (col * w));
 
-            if (squaredRadius >= ((row - centerY) * (row - centerY) + (col - centerX) * (col - centerX)))
+            if (squaredRadius >= ((row - centerX) * (row - centerX) + (col - centerY) * (col - centerY)))
             {
                 filteredTexture.SetPixel(row, col, pixels[i]);
             }

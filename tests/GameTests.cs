@@ -103,6 +103,9 @@ public class GameTests
         run.Has("STATIC_FAKE_BALL - 2");
         run.Has("STATIC_FAKE_BALL - 0");
         run.Has("STATIC_REAL_BALL - 0");
+
+        run = Returning(Sheet("1,4", "3,1", "6,4", "9,1")).Run("wait 6", "click song-1/BtnUnlock", "wait 5");   // the first note splits
+        run.Has("Road 1: 1.5 - 5.5 - 1");
     }
 
     [Fact]
@@ -178,8 +181,10 @@ public class GameTests
         Assert.Contains("\"SongScore\": \"0:3:", run.Prefs.Replace("\":\"", "\": \""));
         Assert.Contains(":" + score + "\"", run.Prefs);
 
-        run.Run("wait 6", "click song-0/BtnPlay", "wait 5", "tap", "wait 30", "show EndGame", "click btnHome", "wait 3", "call Application.get_loadedLevelName");
+        run.Run("wait 6", "click song-0/BtnPlay", "wait 5", "tap", "wait 30", "show EndGame", "click btnNewSongUnlock", "click btnReplay", "wait 2",
+            "tap", "wait 30", "show lbNewSongName", "click btnNewSongPlay", "click btnHome", "wait 3", "call Application.get_loadedLevelName");
         run.Has("lbBestScore: Best Score: " + score);
+        run.Has("error: no active button btnNewSongPlay");   // the song unlocked at the first end is not the one offered now
         run.Has("get_loadedLevelName = 1.Home");
     }
 

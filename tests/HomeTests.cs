@@ -137,7 +137,7 @@ public class HomeTests
     public void AnAchievementNoticeShowsAndPaysItsReward()
     {
         var run = Returning().Run("wait 6", "click song-3/BtnUnlockAds", "wait 1", "show AchievementNotice(Clone)",
-            "click Window/BtnClaim", "wait 1", "show lbLive");
+            "click Window/BtnClaim", "click Window/BtnClaim", "wait 1", "show lbLive");
         run.Has("Show Achievement Notice!");
         run.Has("Name: Unlock a song with a video");
         run.Has("lbLive: 15/12");

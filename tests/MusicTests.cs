@@ -33,19 +33,20 @@ public class MusicTests
         var (run, sdcard) = Returning();
         string music = Path.Combine(sdcard, "Music");
         Song(music, "AVeryLongSongNameForTheList");
-        Directory.CreateDirectory(Path.Combine(music, "Albums"));
+        Directory.CreateDirectory(Path.Combine(music, "My Albums", "Disc"));
         File.WriteAllText(Path.Combine(music, "notes.txt"), "x");
         run.Run("wait 6", "click btnSelect", "wait 1", "show FileSelector", "click Content/0", "wait 1", "show FileSelector");
         run.Has("1.lb: Music");
         run.Has("1.lb: ...");
-        run.Has("1.lb: Albums");
+        run.Has("1.lb: My Albums");
         run.Has("1.lb: AVeryLongSongNameFor...");
         run.HasNot("notes.txt");
         run.HasNot(".bin");
         Assert.Contains($"\"CurrentFolderPath\": \"{music}\"", run.Prefs);
 
-        run.Run("wait 6", "click btnSelect", "wait 1", "show FileSelector");
+        run.Run("wait 6", "click btnSelect", "wait 1", "show FileSelector", "click Content/1", "wait 1", "click Content/1", "wait 1", "click Content/0", "wait 1");
         run.Has("1.lb: AVeryLongSongNameFor...");
+        Assert.Contains($"\"CurrentFolderPath\": \"{music}/My Albums/\"", run.Prefs);   // back from Disc to the folder with a space
     }
 
     [Fact]

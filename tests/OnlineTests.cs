@@ -26,6 +26,7 @@ public class OnlineTests
         Serve(run, "songconfig.csv", SongHeader + "7,song7,Seven,70,GOLD,50,50,50,3,1,0\n1,song1,Gold Rush,150,GOLD,40,40,40,2,2,0\n6,song6,Six,60,DIAMOND,50,50,50,3,1,0\n");
         Serve(run, "shopconfig.csv", "Id,Name,EarnType,Earn,PriceType,Price,ShopType\n1,Classic Ball,BALL,1,GOLD,0,BALL\n12,Chest of Gold,GOLD,2000,USD,0.99,TREASURE\n");
         Serve(run, "achievementconfig.csv", "Id,Name,Condition,ConditionValue,EarnType,Earn\n1,First song,SONG_START,1,GOLD,70\n");
+        run.Env["LC_ALL"] = "de_DE.UTF-8";   // a device whose decimal separator is a comma
         run.Run("wait 8");
         run.Has("Load List Song Online Done!");
         run.Has("[IAP] initialized with 1 products");
@@ -33,6 +34,7 @@ public class OnlineTests
         Assert.Matches("\n5,song5,[^\n]*\n6,song6,Six,60,DIAMOND[^\n]*\n7,song7,Seven,", songs);
         Assert.Contains("\n1,song1,Gold Rush,150,GOLD,40,40,40,2,2,0\n", songs);
         Assert.Equal(3, Saved(run, "shopconfig.csv").Trim().Split('\n').Length);
+        Assert.Contains("\n12,Chest of Gold,GOLD,2000,USD,0.99,TREASURE\n", Saved(run, "shopconfig.csv"));
         Assert.Contains("SONG_START,1,GOLD,70", Saved(run, "achievementconfig.csv"));
         run.Run("wait 6", "show song-1");
         run.Has("SongName: Gold Rush");
@@ -125,7 +127,7 @@ public class OnlineTests
         Assert.Equal("{}", At(json, $"Users/{id}/gameData"));
         Assert.Equal("1200", At(json, $"Users/{id}/score/2"));
         Assert.Equal("1200", At(json, $"LeaderBoards/2/{id}"));
-        Assert.Equal("0", At(json, $"LeaderBoards/Total/{id}"));
+        Assert.Equal("1200", At(json, $"LeaderBoards/Total/{id}"));
         Assert.Contains("\"bonus_fb_login\": 1", run.Prefs);
     }
 
@@ -183,7 +185,7 @@ public class OnlineTests
         run.Run("wait 8").Run("wait 3", "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show",
             "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show", "call AnalyticHelper.BannerAds show");
         var buckets = Regex.Matches(run.Output, @"AppflyerEvent: banner_ad_click_(\w+)");
-        Assert.Equal("1 5 5 5 10 N", string.Join(" ", System.Linq.Enumerable.Select(buckets, m => m.Groups[1].Value)));
+        Assert.Equal("1 5 5 5 5 N", string.Join(" ", System.Linq.Enumerable.Select(buckets, m => m.Groups[1].Value)));
     }
 
     // ---------- notifications ----------

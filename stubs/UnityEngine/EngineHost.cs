@@ -40,6 +40,7 @@ namespace UnityEngine
         // ---------- public API for the player ----------
         public static void Init(string dataDir)
         {
+            mainThread = System.Threading.Thread.CurrentThread;
             dataDir = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(dataDir);
             Application.persistentDataPath = Application.dataPath = dataDir;
@@ -60,9 +61,14 @@ namespace UnityEngine
             finally { building = false; }
             Flush();
         }
-        // Task continuations of the game (ContinueWith with no scheduler) come back here, run at the start of each frame,
-        // as Unity's synchronisation context brings them back to the main thread. The player runs its loop as a task on it.
+        // Continuations handed to the main thread (Firebase's ContinueWithOnMainThread) run here at the start of each frame.
+        // A plain ContinueWith runs on a pool thread, as in Unity, where the engine's API throws (MainThreadOnly).
         public static readonly MainThreadScheduler MainThread = new MainThreadScheduler();
+        static System.Threading.Thread mainThread;
+        internal static void MainThreadOnly(string api)
+        {
+            if (System.Threading.Thread.CurrentThread != mainThread) throw new UnityException(api + " can only be called from the main thread.");
+        }
         public static void Frame()
         {
             MainThread.Drain();
@@ -252,6 +258,7 @@ namespace UnityEngine
         // ---------- coroutines and invokes ----------
         internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator e)
         {
+            MainThreadOnly("StartCoroutine");
             if (e == null) return null;
             if (!b.go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!"); return null; }
             var c = new Coroutine { owner = b };

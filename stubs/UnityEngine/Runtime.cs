@@ -27,6 +27,8 @@ namespace UnityEngine
         public static int frameCount;
     }
 
+    public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+
     public static class Debug
     {
         public static void Log(object message) => Write(message?.ToString() ?? "Null", LogType.Log, "");
@@ -99,7 +101,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float v) { Remove(key); floats[key] = v; }
         public static void SetString(string key, string v) { Remove(key); strings[key] = v; }
         public static bool HasKey(string key) => ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key);
-        static void Remove(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
+        static void Remove(string key) { EngineHost.MainThreadOnly("PlayerPrefs.Set"); ints.Remove(key); floats.Remove(key); strings.Remove(key); }
     }
 
     public static class Screen
