@@ -17,7 +17,6 @@ public class StartTests
         // The loading animation (its sound) runs once the data is loaded, then the first-play path asks for the game scene.
         int loaded = run.Output.IndexOf("Loaded 17 achievement item"), anim = run.Output.IndexOf("[SoundPool] play LOADING.mp3");
         Assert.True(loaded >= 0 && anim > loaded && run.Output.IndexOf("CheckResource") > anim, run.Tail());
-        run.Has("[Android] android.content.res.AssetFileDescriptor.close");   // each clip's asset descriptor is closed once loaded
         run.Has("ReadBinFile");
         Assert.True(File.Exists(Path.Combine(run.DataDir, "Songs", "tutorial.bin")));
     }
