@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Issue 5: song data, the game scene's run, tutorial, pause, continue, end of song, mystery box, endless rounds.</summary>
+/// <summary>Song data, the game scene's run, tutorial, pause, continue, end of song, mystery box, endless rounds.</summary>
 public class GameTests
 {
     static readonly string Bundled = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "Songs");

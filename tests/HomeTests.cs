@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Issue 3: the home screen's jobs, run by a returning player (a first run of 8 s, then the home screen).</summary>
+/// <summary>The home screen's jobs, run by a returning player (a first run of 8 s, then the home screen).</summary>
 public class HomeTests
 {
     static PlayerRun Returning() => new PlayerRun().Run("wait 8");

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>Issue 6: your own music: browse the device storage, import a song with its note sheet, delete it, read a MIDI sheet.</summary>
+/// <summary>Your own music: browse the device storage, import a song with its note sheet, delete it, read a MIDI sheet.</summary>
 public class MusicTests
 {
     static readonly string Bundled = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "Songs", "tutorial");

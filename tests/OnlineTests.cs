@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Issue 7: content sync, remote config, leaderboard and Facebook login, analytics, notifications, JSON forms.</summary>
+/// <summary>Content sync, remote config, leaderboard and Facebook login, analytics, notifications, JSON forms.</summary>
 public class OnlineTests
 {
     const string SongHeader = "Level,Path,Name,Price,PriceType,BoxPercent1,BoxPercent2,BoxPercent3,MaxBox,Theme,Version\n";

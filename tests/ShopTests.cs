@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Issue 4: the ball, road and treasure shops, the premium and free shops, in-app purchases, remove ads, the ads.
+/// <summary>The ball, road and treasure shops, the premium and free shops, in-app purchases, remove ads, the ads.
 /// Shop rows are named item-Id after their shopconfig row; the treasure shop's rows sit in TreasureShop/List,
 /// the premium shop's in shopList.</summary>
 public class ShopTests

@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>Issue 2: the game starts in the player, takes the first-play path, then lands on the home screen.</summary>
+/// <summary>The game starts in the player, takes the first-play path, then lands on the home screen.</summary>
 public class StartTests
 {
     [Fact]
