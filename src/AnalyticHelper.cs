@@ -80,8 +80,8 @@ public class AnalyticHelper : MonoBehaviour
     {
         if (!pauseStatus)
         {
-            float seconds = (float)(DateTime.Now - lastActiveTime).TotalMinutes;
-            if (seconds > sessionTimeMinutes)
+            float minutes = (float)(DateTime.Now - lastActiveTime).TotalMinutes;
+            if (minutes > sessionTimeMinutes)
             {
                 IncreaseSession();
                 lastActiveTime = DateTime.Now;

@@ -10,7 +10,7 @@ public class AudioPlayer : MonoBehaviour
     {
         public int id;
         public float time;
-        public bool flag;
+        public bool loaded;
     }
 
     private static AudioPlayer instance;
@@ -146,7 +146,7 @@ public class AudioPlayer : MonoBehaviour
                                 data = new AudioPlayerData();
                                 data.id = soundId;
                                 data.time = time;
-                                data.flag = true;
+                                data.loaded = true;
 
                                 dictionary.Add(name, data);
                             }
@@ -165,7 +165,7 @@ public class AudioPlayer : MonoBehaviour
             Stop(channel);
 
             AudioPlayerData data;
-            if (PlayerData.Instance.IsSoundOn && dictionary.TryGetValue(name, out data) && data.flag)
+            if (PlayerData.Instance.IsSoundOn && dictionary.TryGetValue(name, out data) && data.loaded)
             {
                 int priority = 0;
                 // 0 is play once. -1 is loop play.

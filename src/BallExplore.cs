@@ -11,7 +11,7 @@ public class BallExplore : MonoBehaviour
     ParticleSystem innerRing;
     ParticleSystem growRing;
 
-    ParticleSystem.ColorOverLifetimeModule gateModule;
+    ParticleSystem.ColorOverLifetimeModule exploreModule;
     ParticleSystem.ColorOverLifetimeModule beamModule;
     ParticleSystem.ColorOverLifetimeModule dustModule;
     ParticleSystem.ColorOverLifetimeModule innerRingModule;
@@ -34,7 +34,7 @@ public class BallExplore : MonoBehaviour
             innerRing = exploreEffect.transform.Find("InnerRing").gameObject.GetComponent<ParticleSystem>();
             growRing = exploreEffect.transform.Find("GrowRing").gameObject.GetComponent<ParticleSystem>();
 
-            gateModule = exploreEffect.colorOverLifetime;
+            exploreModule = exploreEffect.colorOverLifetime;
             beamModule = beam.colorOverLifetime;
             dustModule = dust.colorOverLifetime;
             innerRingModule = innerRing.colorOverLifetime;
@@ -46,7 +46,7 @@ public class BallExplore : MonoBehaviour
         gradient = new Gradient();
         gradient.SetKeys(new GradientColorKey[] { new GradientColorKey(color, 0.0f), new GradientColorKey(color, 1.0f) },
                             new GradientAlphaKey[] { new GradientAlphaKey(0.5f, 0.0f), new GradientAlphaKey(0.0f, 1.0f) });
-        gateModule.color = gradient;
+        exploreModule.color = gradient;
         beamModule.color = gradient;
         dustModule.color = gradient;
         innerRingModule.color = gradient;

@@ -102,7 +102,7 @@ public class ImportMusic : PopupUI
         } else
         {
             
-            newSong.Name = newSong.Name = FileSelector.Instance.selectedSong;
+            newSong.Name = FileSelector.Instance.selectedSong;
         }
         newSong.Path = newLevel.ToString();
         newSong.Version = 1;
