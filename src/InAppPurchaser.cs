@@ -36,8 +36,7 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
         {
             if (GSetting.ListShopItem[i].PriceType == Currency.USD)
             {
-                string idConvert = GSetting.ListShopItem[i].ShopType.ToString().ToLower() + "-" + GSetting.ListShopItem[i].Id;
-                listProduct.Add(idConvert);
+                listProduct.Add(GSetting.ListShopItem[i].ShopType.ToString().ToLower() + "-" + GSetting.ListShopItem[i].Id);
             }
         }
 
@@ -71,8 +70,7 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
 
     public void BuyItem(ShopItem item)
     {
-        string idConvert = item.ShopType.ToString().ToLower() + "-" + item.Id;
-        BuyProductID(idConvert);
+        BuyProductID(item.ShopType.ToString().ToLower() + "-" + item.Id);
     }
 
     private void BuyProductID(string productId)

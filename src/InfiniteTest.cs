@@ -111,8 +111,7 @@ public class InfiniteTest : MonoBehaviour
 
     public void SwitchSpline()
     {
-        CurvySpline spline = GetNextSpline(TrackSpline);
-        TrackSpline = spline; //Update Current Spline
+        TrackSpline = GetNextSpline(TrackSpline); //Update Current Spline
         CSplinePoint p = GetStartPoint(TrackSpline);
 
         RunnerController.Instance.SwitchTo(TrackSpline, 0f, 0f);

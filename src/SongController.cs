@@ -92,7 +92,7 @@ public class SongController : MonoBehaviour
             Debug.Log("Easy");
             for (int i = 0; i < notesDataEasy.Count; i++)
             {
-                Debug.Log("id:" + i + " - timeAppear:" + notesDataEasy[i].timeAppear + " - type:" + (int)notesDataEasy[i].type + " - nodeID:" + notesDataEasy[i].nodeID + " - stringIndex:" +
+                Debug.Log("id:" + i + " - timeAppear:" + notesDataEasy[i].timeAppear + " - type:" + notesDataEasy[i].type + " - nodeID:" + notesDataEasy[i].nodeID + " - stringIndex:" +
                           notesDataEasy[i].stringIndex + " - nodeOrder:" + notesDataEasy[i].noteOrder + " - numberNoteID:" + notesDataEasy[i].numberNoteID);
             }
 
@@ -102,7 +102,7 @@ public class SongController : MonoBehaviour
                 Debug.Log("Normal");
                 for (int i = 0; i < notesDataNormal.Count; i++)
                 {
-                    Debug.Log("id:" + i + " - timeAppear:" + notesDataNormal[i].timeAppear + " - type:" + (int)notesDataNormal[i].type + " - nodeID:" + notesDataNormal[i].nodeID + " - stringIndex:" +
+                    Debug.Log("id:" + i + " - timeAppear:" + notesDataNormal[i].timeAppear + " - type:" + notesDataNormal[i].type + " - nodeID:" + notesDataNormal[i].nodeID + " - stringIndex:" +
                               notesDataNormal[i].stringIndex + " - nodeOrder:" + notesDataNormal[i].noteOrder +
                               " - numberNoteID:" + notesDataNormal[i].numberNoteID);
                 }
@@ -113,7 +113,7 @@ public class SongController : MonoBehaviour
                     Debug.Log("Advance");
                     for (int i = 0; i < notesDataAdvance.Count; i++)
                     {
-                        Debug.Log("id:" + i + " - timeAppear:" + notesDataAdvance[i].timeAppear + " - type:" + (int)notesDataAdvance[i].type + " - nodeID:" + notesDataAdvance[i].nodeID + " - stringIndex:" +
+                        Debug.Log("id:" + i + " - timeAppear:" + notesDataAdvance[i].timeAppear + " - type:" + notesDataAdvance[i].type + " - nodeID:" + notesDataAdvance[i].nodeID + " - stringIndex:" +
                                   notesDataAdvance[i].stringIndex + " - nodeOrder:" + notesDataAdvance[i].noteOrder + " - numberNoteID:" +
                                   notesDataAdvance[i].numberNoteID);
                     }

@@ -143,8 +143,7 @@ public class SongObject : MonoBehaviour
                 starsTransform.gameObject.SetActive(false);
 
             }
-            string songNameStr = songInfor.Name;
-            songName.text = songNameStr;
+            songName.text = songInfor.Name;
         }
         else
         {

@@ -68,7 +68,7 @@ namespace Evvezo.Utils
             get
             {
                 if (!Application.isPlaying)
-                    return (T)(object)null;
+                    return null;
 
                 if (singleton == null)
                 {
@@ -90,7 +90,7 @@ namespace Evvezo.Utils
             get
             {
                 if (!Application.isPlaying)
-                    return (T)(object)null;
+                    return null;
 
                 if (singleton == null)
                 {
