@@ -125,9 +125,9 @@ public class BallController : MonoBehaviour
         ball.transform.GetChild(0).GetComponent<Renderer>().materials[0].SetColor("_Color", currColor * GSetting.ReduceIntensity);
         ball.transform.GetChild(0).GetComponent<Renderer>().materials[0].SetColor("_EmissionColor", currColor * GSetting.Intensity);
 
-        Color white = color;
-        white.a = GSetting.ShadownAlpha;
-        shadow.color = white;
+        Color shadowColor = color;
+        shadowColor.a = GSetting.ShadownAlpha;
+        shadow.color = shadowColor;
 
         gradient = new Gradient();
         gradient.SetKeys(new GradientColorKey[] { new GradientColorKey(color, 0.0f), new GradientColorKey(color, 1.0f) },

@@ -321,39 +321,39 @@ public class EndGame : SettingUI
 
     bool isCanPay(Song song)
     {
-        bool isPayed = false;
+        bool canPay = false;
 
         switch (song.PriceType)
         {
             case Currency.GOLD:
                 if (PlayerData.Instance.Gold >= song.Price)
                 {
-                    isPayed = true;
+                    canPay = true;
                 }
                 break;
             case Currency.DIAMOND:
                 if (PlayerData.Instance.Diamon >= song.Price)
                 {
-                    isPayed = true;
+                    canPay = true;
                 }
                 break;
             case Currency.LIVE:
                 if (PlayerData.Instance.Live >= song.Price)
                 {
-                    isPayed = true;
+                    canPay = true;
                 }
                 break;
             case Currency.ADS:
-                isPayed = true;
+                canPay = true;
                 break;
             case Currency.USD:
-                isPayed = true;
+                canPay = true;
                 break;
             default:
                 break;
         }
 
-        return isPayed;
+        return canPay;
     }
 
     #endregion

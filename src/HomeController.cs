@@ -498,18 +498,16 @@ public class HomeController : MonoBehaviour
         // remove all song item that is not in indexs
         for (int i = 0; i < allSongItem.Count; i++)
         {
-            // Here isExist is true when the item is outside the window, and such items are
-            // recycled.
-            bool isExist = true;
+            bool isOutsideWindow = true;
             for (int j = 0; j < indexs.Length; j++)
             {
                 if (allSongItem[i].name == "song-" + indexs[j])
                 {
-                    isExist = false;
+                    isOutsideWindow = false;
                     break;
                 }
             }
-            if (isExist)
+            if (isOutsideWindow)
             {
                 SongObject objTemp = allSongItem[i];
                 allSongItem.Remove(objTemp);
@@ -535,7 +533,7 @@ public class HomeController : MonoBehaviour
                     indexs[i] >= 0 &&
                     indexs[i] <= (GSetting.ListSong.Count - 1))
             {
-                SongObject item = LoadSongById(indexs[i]);
+                LoadSongById(indexs[i]);
             }
         }
     }
@@ -568,7 +566,7 @@ public class HomeController : MonoBehaviour
         for (int i = 0; i < 7; i++)
         {
             // object pooling
-            SongObject objItem = this.LoadSongById(i);
+            this.LoadSongById(i);
         }
         isLoadListSongDone = true;
     }

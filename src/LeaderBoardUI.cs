@@ -149,23 +149,23 @@ public class LeaderBoardUI : MonoBehaviour
     {
         // Builds a new texture with the pixels outside a circle made clear; the source is left
         // unchanged. For example, a 128x128 source gives radius 63 centred at (63,63).
-        int width = sourceTex.height;
-        int height = sourceTex.width;
+        int height = sourceTex.height;
+        int width = sourceTex.width;
         float radius = (sourceTex.height / 2 - 1);
-        float deltaY = (sourceTex.height / 2 - 1);
-        float deltaX = (sourceTex.width / 2 - 1);
+        float centerY = (sourceTex.height / 2 - 1);
+        float centerX = (sourceTex.width / 2 - 1);
 
         Color[] sourcePixels = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
 
-        Texture2D result = new Texture2D(height, width);
+        Texture2D result = new Texture2D(width, height);
 
         for (int i = 0; i < width * height; i++)
         {
-            // i walks the pixels row by row. With height 128, i = 300 gives y = 2 and x = 44.
-            int y = Mathf.FloorToInt((float)i / height);
-            int x = Mathf.FloorToInt(i - (y * height));
+            // i walks the pixels row by row. With width 128, i = 300 gives y = 2 and x = 44.
+            int y = Mathf.FloorToInt((float)i / width);
+            int x = Mathf.FloorToInt(i - (y * width));
 
-            if ((radius * radius >= (x - deltaX) * (x - deltaX) + (y - deltaY) * (y - deltaY)))
+            if ((radius * radius >= (x - centerX) * (x - centerX) + (y - centerY) * (y - centerY)))
             {
                 result.SetPixel(x, y, sourcePixels[i]);
             }

@@ -220,10 +220,10 @@ public class RemoteCfg : MonoBehaviour
             // prefix for each field name, so "CameraSettings" with field "PosX" sets CameraPosX.
             if (item.Contains("Settings"))
             {
-                var dicChildMini2 =
+                var jsonDict =
                 (Dictionary<string, object>)Json.Deserialize(FirebaseRemoteConfig.GetValue(item).StringValue);
 
-                MergePreKeys(dicChildMini2, item.Replace("Settings", string.Empty));
+                MergePreKeys(jsonDict, item.Replace("Settings", string.Empty));
             }
             else
             {
@@ -370,16 +370,15 @@ public class RemoteCfg : MonoBehaviour
     /// </summary>
     public static string[] GetStringArray(RemoteKey key)
     {
-        var jsonStringData = GetString(key);
-        var dicChildMini2 =
-            (Dictionary<string, object>)Json.Deserialize(jsonStringData);
+        var jsonDict =
+            (Dictionary<string, object>)Json.Deserialize(GetString(key));
 
-        string[] result = new string[dicChildMini2.Count];
+        string[] result = new string[jsonDict.Count];
 
         int i = 0;
-        foreach (var item2 in dicChildMini2)
+        foreach (var item in jsonDict)
         {
-            result[i] = item2.Value.ToString();
+            result[i] = item.Value.ToString();
             i++;
         }
 

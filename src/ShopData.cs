@@ -83,8 +83,8 @@ public class ShopData : MonoBehaviour
             File.Delete(src);
         }
 
-        string first = string.Empty;
-        first += "Id,Name,EarnType,Earn,PriceType,Price,ShopType\n";
+        string content = string.Empty;
+        content += "Id,Name,EarnType,Earn,PriceType,Price,ShopType\n";
 
         for (int i = 0; i < GSetting.ListShopItem.Count; i++)
         {
@@ -96,9 +96,9 @@ public class ShopData : MonoBehaviour
                             + GSetting.ListShopItem[i].Price.ToString(CultureInfo.InvariantCulture) + ","
                             + GSetting.ListShopItem[i].ShopType.ToString();
 
-            first = first + currLine + "\n";
+            content = content + currLine + "\n";
         }
 
-        File.WriteAllText(src, first);
+        File.WriteAllText(src, content);
     }
 }

@@ -49,10 +49,8 @@ public class Ultilities : MonoBehaviour
 
     public static string GetAppUrl()
     {
-        string url = string.Empty;
         string urlTemplate = "http://play.google.com/store/apps/details?id={0}";
-        url = urlTemplate.Replace("{0}", Application.identifier);
-        return url;
+        return urlTemplate.Replace("{0}", Application.identifier);
 
     }
 
@@ -68,16 +66,16 @@ public class Ultilities : MonoBehaviour
         Texture2D filteredTexture = new Texture2D(w, h);
         for (int i = 0; i < h * w; i++)
         {
-            int col = Mathf.FloorToInt(i / w);
-            int row = Mathf.FloorToInt((i) - (col * w));
+            int y = Mathf.FloorToInt(i / w);
+            int x = Mathf.FloorToInt((i) - (y * w));
 
-            if (squaredRadius >= ((row - centerX) * (row - centerX) + (col - centerY) * (col - centerY)))
+            if (squaredRadius >= ((x - centerX) * (x - centerX) + (y - centerY) * (y - centerY)))
             {
-                filteredTexture.SetPixel(row, col, pixels[i]);
+                filteredTexture.SetPixel(x, y, pixels[i]);
             }
             else
             {
-                filteredTexture.SetPixel(row, col, Color.clear);
+                filteredTexture.SetPixel(x, y, Color.clear);
             }
         }
 
