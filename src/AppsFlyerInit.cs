@@ -91,7 +91,7 @@ public class AppsFlyerInit : MonoBehaviour
             else
             {
                 if (count > max) return "N";
-                count = (int)((count - 1) / N) * N + N;
+                count = (count - 1) / N * N + N;
             }
         }
         return count.ToString();

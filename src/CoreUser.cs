@@ -58,8 +58,7 @@ public class CoreUser : MonoBehaviour {
 
     protected void FacebookLoginHandleResult(IResult result) {
         if (FB.IsLoggedIn) {
-            AccessToken aT = AccessToken.CurrentAccessToken;
-            FacebookLoginFireBase(aT.TokenString);
+            FacebookLoginFireBase(AccessToken.CurrentAccessToken.TokenString);
         } else {
             
         }

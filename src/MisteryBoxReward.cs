@@ -34,8 +34,7 @@ public class MisteryBoxReward : SettingUI
         btnOpenNow.onClick.AddListener(BtnOpenNow_Click);
         btnDoubleReward.onClick.AddListener(BtnDoubleReward_Click);
         btnCloseSub.onClick.AddListener(BtnCloseSub_Click);
-        int _i = aniFade.listImage.IndexOf(window.gameObject.GetComponent<Image>());
-        aniFade.listImage.RemoveAt(_i);
+        aniFade.listImage.RemoveAt(aniFade.listImage.IndexOf(window.gameObject.GetComponent<Image>()));
     }
 
     public void Init()

@@ -521,20 +521,18 @@ public class UISupport : MonoBehaviour
 	}
 
 	public Color GetRGBColor(float R, float G, float B, float A){
-		return new Color((float)R/255f, (float)G/255f, (float)B/255f, (float)A/255f);
+		return new Color(R/255f, G/255f, B/255f, A/255f);
 	}
 
 	public bool RandomByPercent(int percent){
-		int ran;
-		ran = UnityEngine.Random.RandomRange (0, 100);
-		if (ran < percent) {
+		if (UnityEngine.Random.RandomRange (0, 100) < percent) {
 			return true;
 		}
 		return false;
 	}
 
 	public float FloadRandom(float min, float max){
-		return (float)UnityEngine.Random.RandomRange(min * 100f, max * 100f) / 100f;
+		return UnityEngine.Random.RandomRange(min * 100f, max * 100f) / 100f;
 	}
 
 	public void DestroyGOByTag(string tag){
