@@ -66,7 +66,7 @@ public class AchievementData : MonoBehaviour
         // counters and notice queue.
         if (Instance == null) { Instance = this; }
         // The counters must exist before Load, GetInt or SetInt is called.
-        InitRemoteConfig();
+        InitCounters();
         needShowAchievement = new List<Achievement>();
     }
 
@@ -170,7 +170,7 @@ public class AchievementData : MonoBehaviour
         SaveToPrefs();
     }
 
-    void InitRemoteConfig()
+    void InitCounters()
     {
         // Every key starts as a boxed int 0, so every counter is stored with SetInt and defaults
         // to 0. A key missing here makes GetInt and SetInt throw.

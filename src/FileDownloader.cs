@@ -341,12 +341,12 @@ public class FileDownloader : MonoBehaviour
         {
             try
             {
-                string _ShopOnlinePath = UISupport.GetPersistentPath() + "achievementconfig_online.csv";
-                File.WriteAllBytes(_ShopOnlinePath, dl.bytes);
+                string _AchievementOnlinePath = UISupport.GetPersistentPath() + "achievementconfig_online.csv";
+                File.WriteAllBytes(_AchievementOnlinePath, dl.bytes);
 
                 GSetting.ListAchievementOnline = new List<Achievement>();
 
-                using (StreamReader sr = new StreamReader(_ShopOnlinePath))
+                using (StreamReader sr = new StreamReader(_AchievementOnlinePath))
                 {
                     string line;
                     int lineCount = 0;
@@ -362,7 +362,7 @@ public class FileDownloader : MonoBehaviour
                     }
                 }
 
-                File.Delete(_ShopOnlinePath);
+                File.Delete(_AchievementOnlinePath);
 
                 if (GSetting.ListAchievementOnline.Count >= 1)
                 {

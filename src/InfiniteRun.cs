@@ -557,16 +557,16 @@ public partial class InfiniteRun : MonoBehaviour
 
     public float GetProgress()
     {
-        float time = 0;
+        float progress = 0;
         if (currSpeedStep > 0)
         {
-            time = 1;
+            progress = 1;
         }
         else
         {
-            time = (positionTimer / GSetting.SongLength) * (1 + currSpeedStep * speedIncrease);
+            progress = (positionTimer / GSetting.SongLength) * (1 + currSpeedStep * speedIncrease);
         }
-        return time;
+        return progress;
     }
 
     public void SetRoad(int roadId)
@@ -1188,7 +1188,7 @@ public partial class InfiniteRun : MonoBehaviour
         this.dataNoteEasy = noteData;
     }
 
-    private CSplinePoint GetCSplinePoint(bool isCheck, float distance, int roadType)
+    private CSplinePoint GetCSplinePoint(bool isRightSide, float distance, int roadType)
     {
         CSplinePoint userPoint = new CSplinePoint();
 
@@ -1209,7 +1209,7 @@ public partial class InfiniteRun : MonoBehaviour
         Quaternion rotation = ListSplines[splineId].GetOrientationFast(tf);
 
         userPoint.roadType = roadType;
-        userPoint.isRightSide = isCheck;
+        userPoint.isRightSide = isRightSide;
         userPoint.position = position;
         userPoint.rotation = rotation;
         userPoint.distance = distance;
@@ -1259,8 +1259,7 @@ public partial class InfiniteRun : MonoBehaviour
 
         Controller.Stop();
 
-        CurvySpline nextSpline = GetNextSpline(CurrSpline);
-        CurrSpline = nextSpline;
+        CurrSpline = GetNextSpline(CurrSpline);
 
         CSplinePoint startPoint = GetStartPoint(CurrSpline);
         StartCoroutine(Jump(Controller.transform.position, CurrSpline.ControlPoints[0].position, 25, animationTimer));
@@ -1446,7 +1445,7 @@ public partial class InfiniteRun : MonoBehaviour
                 for (int n = ListSplineSettings[id].TotalCP - 4, i = 0; i < n; i++)
                     if (i < 3)
                     {
-                        addStrangeTrackCP();
+                        addStraightTrackCP();
                     }
                     else
                     {
@@ -1654,7 +1653,7 @@ public partial class InfiniteRun : MonoBehaviour
             mCurrentGen = 0;
         }
     }
-    private void addStrangeTrackCP()
+    private void addStraightTrackCP()
     {
         // Set direction
         float x = 0f;

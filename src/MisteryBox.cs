@@ -15,9 +15,9 @@ public class MisteryBox : MonoBehaviour
 
     public ParticleSystem explore;
 
-    private const float maxArrowHeight = 3f;
+    private const float maxBoxHeight = 3f;
 
-    private const float minArrowHeight = 1f;
+    private const float minBoxHeight = 1f;
 
     public void Init()
     {
@@ -46,13 +46,13 @@ public class MisteryBox : MonoBehaviour
         boxTrans.gameObject.SetActive(true);
 
         StopAllCoroutines();
-        StartCoroutine(_ArrowAnimation(0.5f));
+        StartCoroutine(_BoxAnimation(0.5f));
     }
 
-    IEnumerator _ArrowAnimation(float timer)
+    IEnumerator _BoxAnimation(float timer)
     {
         Vector3 pos = boxTrans.localPosition;
-        pos.y = minArrowHeight;
+        pos.y = minBoxHeight;
         boxTrans.SetLocalPosition(pos);
 
         if (timer > 0)
@@ -65,7 +65,7 @@ public class MisteryBox : MonoBehaviour
             {
                 timeStart += Time.deltaTime / timer;
                 alpha = timeStart;
-                pos.y = Mathf.Lerp(minArrowHeight, maxArrowHeight, alpha);
+                pos.y = Mathf.Lerp(minBoxHeight, maxBoxHeight, alpha);
                 boxTrans.SetLocalPosition(pos);
                 yield return null;
             }
@@ -77,12 +77,12 @@ public class MisteryBox : MonoBehaviour
             {
                 timeStart += Time.deltaTime / timer;
                 alpha = timeStart;
-                pos.y = Mathf.Lerp(maxArrowHeight, minArrowHeight, alpha);
+                pos.y = Mathf.Lerp(maxBoxHeight, minBoxHeight, alpha);
                 boxTrans.SetLocalPosition(pos);
                 yield return null;
             }
         }
 
-        StartCoroutine(_ArrowAnimation(timer));
+        StartCoroutine(_BoxAnimation(timer));
     }
 }

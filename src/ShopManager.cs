@@ -619,7 +619,7 @@ public class ShopManager : MonoBehaviour
         Debug.Log("listHeight: " + listHeight + " - " + posY);
         shopList.SetLocalPosition(new Vector3(0, posY, 0));
 
-        float startPosX = (listHeight - shopItemHeight * GSetting.WidthRatio) / 2;
+        float startPosY = (listHeight - shopItemHeight * GSetting.WidthRatio) / 2;
         for (int i = 0; i < allShopItem.Count; i++)
         {
             allShopItem[i].Recycle();
@@ -631,7 +631,7 @@ public class ShopManager : MonoBehaviour
             ShopObject item = shopPrefab.Spawn();
             item.transform.SetParent(shopList.transform);
             item.transform.SetScale(Vector3.one * GSetting.WidthRatio);
-            item.transform.SetLocalPosition(new Vector3(0, startPosX - i * (shopItemHeight + shopItemDistance) * GSetting.WidthRatio, 0));
+            item.transform.SetLocalPosition(new Vector3(0, startPosY - i * (shopItemHeight + shopItemDistance) * GSetting.WidthRatio, 0));
             item.itemInfor = listTreasureItem[i];
             item.Init(false);
             allShopItem.Add(item);

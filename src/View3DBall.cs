@@ -72,9 +72,9 @@ public class View3DBall : MonoBehaviour
         ball.transform.SetRotation(new Vector3(30, 55, 0), Space.Self);
         ball.transform.SetLocalPosition(Vector3.zero);
         ball.transform.SetScale(2);
-        RotateObject interact = ball.AddComponent<RotateObject>();
-        interact.rotateSpeed = 300;
-        interact.axisType = AxisType.X;
-        interact.rotateType = RotateType.LEFT;
+        RotateObject rotator = ball.AddComponent<RotateObject>();
+        rotator.rotateSpeed = 300;
+        rotator.axisType = AxisType.X;
+        rotator.rotateType = RotateType.LEFT;
     }
 }
